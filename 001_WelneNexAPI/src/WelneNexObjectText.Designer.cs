@@ -1,0 +1,7 @@
+namespace WelneNex.API {
+
+    internal class WelneNexObjectText {
+        public WelneNexObjectText() {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace WelneNex.Plugins.VSNET {
+/// <summary>
+/// Anchor type for the string resources loaded by Settings.
+/// </summary>
+internal class words {
+	public words() {
+	}
+}
+} //namespace

@@ -1,0 +1,14 @@
+namespace WelneNex.Plugins.VSNET
+{
+	using System.Resources;
+
+	/// <summary>
+	/// Its type anchors the ResourceManager that Settings uses to look up localized dialog strings.
+	/// </summary>
+	class words
+	{
+		public words()
+		{
+		}
+	}
+}

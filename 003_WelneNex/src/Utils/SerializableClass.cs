@@ -1,0 +1,172 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace WelneNex.Utils
+{
+	/// <summary>
+	/// Base for objects saved as XML at ClassInstancePath, with a dirty flag so unchanged data is
+	/// not rewritten.
+	/// </summary>
+	public class SerializableClass
+	{
+		protected string m_sClassInstancePath;
+		protected bool m_bClassDataDirty;
+		protected GenericLogger m_GenericLogger;
+
+		#region properties
+		[XmlIgnore]
+		public string ClassInstancePath
+		{
+			get{ return m_sClassInstancePath; }
+			set{ m_sClassInstancePath = value;}
+		}
+		[XmlIgnore]
+		public GenericLogger GenericLogger
+		{
+			get{ return m_GenericLogger;}
+			set{ m_GenericLogger = value;}
+		}
+		#endregion
+
+		public SerializableClass()
+		{
+			// Starts dirty so a fresh instance with defaults is written even when no setting was
+			// changed.
+			m_bClassDataDirty = true;
+		}
+		~SerializableClass()
+		{
+			// Finalizer saves any pending changes, so a dirty instance is written when it is
+			// collected even if nobody called WriteToDisk.
+			WriteToDisk();
+		}
+		private void serializer_UnknownNode(object sender, XmlNodeEventArgs e)
+		{
+			if( m_GenericLogger != null)
+				m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "Unknown Node:{0}\t{1}", e.Name,e.Text );
+			// Marking dirty after unknown XML means the next write rewrites the file in the
+			// current schema.
+			m_bClassDataDirty = true;
+		}
+		private void serializer_UnknownAttribute(object sender, XmlAttributeEventArgs e)
+		{
+			System.Xml.XmlAttribute attr = e.Attr;
+			if( m_GenericLogger != null)
+				m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "Unknown attribute {0}='{1}'", attr.Name,attr.Value );
+			m_bClassDataDirty = true;
+		}
+		private void serializer_UnknownElement(object sender, XmlElementEventArgs e)
+		{
+			System.Xml.XmlElement elem = e.Element;
+			if( m_GenericLogger != null)
+				m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "Unknown Element {0}='{1}'", elem.Name, elem.Value );
+			m_bClassDataDirty = true;
+		}
+		public void ReadFromDisk()
+		{
+			// A missing file leaves the constructor defaults in place and the instance still
+			// dirty.
+			if( !System.IO.File.Exists( m_sClassInstancePath ) )
+				return;
+
+			FileStream inputFile = null;
+			try
+			{
+				Type thisType = this.GetType();
+				inputFile = new System.IO.FileStream(m_sClassInstancePath, FileMode.Open);
+
+				XmlSerializer serializer = new XmlSerializer(thisType);
+				serializer.UnknownNode +=new XmlNodeEventHandler(serializer_UnknownNode);
+				serializer.UnknownAttribute +=new XmlAttributeEventHandler(serializer_UnknownAttribute);
+				serializer.UnknownElement +=new XmlElementEventHandler(serializer_UnknownElement);
+
+				// Use the Deserialize method to restore the object's state with
+				// data from the XML file
+				object deserializedObject = serializer.Deserialize(inputFile);
+
+				// A file holding a different serialized type is rejected, leaving this instance
+				// unchanged.
+				if( thisType.Equals( deserializedObject.GetType() ) == false )
+				{
+					if( m_GenericLogger != null )
+						m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "type mismatch!" );
+					return;
+				}
+				SerializableClass thisInstance = deserializedObject as SerializableClass;
+				// The temporary copy is marked clean so its own finalizer does not write it back
+				// to disk.
+				thisInstance.m_bClassDataDirty = false;
+				inputFile.Close();
+
+				// Only non-public instance fields are copied into this object, so the deserialized
+				// values replace the defaults set by the constructor.
+				FieldInfo[] fields = thisType.GetFields( BindingFlags.NonPublic | BindingFlags.Instance);
+				foreach( FieldInfo field in fields )
+				{
+					field.SetValue( this, field.GetValue( deserializedObject ) );
+				}
+				//This function won't clear the flag... so do it now
+				m_bClassDataDirty = false;
+
+			}
+			catch( Exception e )
+			{
+				if( inputFile != null )
+					inputFile.Close();
+				if( m_GenericLogger != null )
+					m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "{0}\r\n{1}", e.Message, e.StackTrace );
+			}
+		}
+		public void WriteToDisk()
+		{
+			if( !m_bClassDataDirty )
+				return;
+
+			if( m_sClassInstancePath == null)
+				return;
+
+			if( m_sClassInstancePath == string.Empty )
+			{
+				if( m_GenericLogger != null )
+					m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "Empty m_sClassInstancePath" );
+				return;
+			}
+			// Serializing to a side file first means a failed write never truncates the existing
+			// settings file.
+			string tempFilePath	= m_sClassInstancePath + ".temp";
+			FileStream outputFile = null;
+			try
+			{
+				string instanceDirectoryPath = System.IO.Path.GetDirectoryName(m_sClassInstancePath);
+				if( System.IO.Directory.Exists( instanceDirectoryPath ) == false )
+					System.IO.Directory.CreateDirectory( instanceDirectoryPath );
+				outputFile	= new FileStream( tempFilePath, FileMode.Create );
+				XmlSerializer	serializer	= new XmlSerializer( GetType() );
+				serializer.Serialize( outputFile, this );
+				outputFile.Close();
+				// File.Move fails if the target exists, so the old file is deleted first.
+				if( File.Exists( m_sClassInstancePath ))
+					File.Delete( m_sClassInstancePath );
+				File.Move( tempFilePath, m_sClassInstancePath );
+
+			}
+			catch( Exception e )
+			{
+				if( outputFile != null )
+					outputFile.Close();
+				if( File.Exists( tempFilePath ))
+					File.Delete( tempFilePath );
+				if( m_GenericLogger != null )
+					m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "{0}\r\n{1}", e.Message, e.StackTrace );
+			}
+			// Cleared even after a failure, so a failed save is not retried until something
+			// changes again.
+			m_bClassDataDirty = false;
+		}
+
+	}
+}
