@@ -10,23 +10,10 @@ namespace WelneNex.Utils
 	/// Writes timestamped lines to a log file; every call does nothing until Initialize has
 	/// succeeded.
 	/// </summary>
-	public class GenericLogger
+	public partial class GenericLogger
 	{
-		public enum LogSeverity
-		{
-			Debug,
-			Info,
-			Warning,
-			Error
-		
-		} ;
 
-		StreamWriter	m_LogFileStreamWriter;
-		bool			m_bInitialized;
-		int				m_nProcessID;
 
-		LogSeverity		m_LogSeverityFile;
-		LogSeverity		m_LogSeverityDebugString;
 
 
 		/// <summary>
@@ -34,23 +21,8 @@ namespace WelneNex.Utils
 		/// starts.
 		/// </summary>
 		const int LogFileMaxSize = 5242880;  // 5 megs = 5*1024*1024
-		/// <summary>
-		/// Number of characters kept from the end of an oversized log.
-		/// </summary>
-		const int LogFileTruncatedSize = 5120;
 
 
-		public GenericLogger()
-		{
-			m_bInitialized = false;
-
-			m_LogSeverityFile = LogSeverity.Warning;
-			m_LogSeverityDebugString = LogSeverity.Warning;
-			
-			m_nProcessID = 0;
-
-			m_LogFileStreamWriter = null;
-		}
 
 		/// <summary>
 		/// Closes the writer if it is still open; any exception is swallowed, since an exception
@@ -74,86 +46,6 @@ namespace WelneNex.Utils
 		
 		}
 
-		/// <summary>
-		/// Any failure here returns with the logger uninitialized, so later WriteString calls are
-		/// silently dropped. A null file name falls back to the assembly name, and a null directory
-		/// to My Documents\Company\Title.
-		/// </summary>
-		public void Initialize(LogSeverity logSeverityFile, LogSeverity logSeverityDebugString, string sLogDir, string sLogFileName, Assembly currentAssembly )
-		{
-			string sVersion = "unknown";
-			
-			try
-			{
-				m_LogSeverityDebugString = logSeverityDebugString;
-				m_LogSeverityFile = logSeverityFile;
-
-				Process currentProcess = Process.GetCurrentProcess();
-				m_nProcessID = currentProcess.Id;
-
-				string sWholeVersion = currentAssembly.GetName().Version.ToString();
-				sVersion = string.Format("Version of {0}: {1}", Path.GetFileName( currentAssembly.Location), sWholeVersion );		
-					
-				if ( sLogFileName == null )
-				{
-					 sLogFileName = Path.GetFileNameWithoutExtension(currentAssembly.Location);
-				}
-
-				// "trace" becomes "trace.log"; a name already ending in ".log" is left as is.
-				if (! sLogFileName.EndsWith(".log") )
-				{
-					sLogFileName += ".log";
-				}
-
-				
-				if ( sLogDir == null )
-				{
-					string sCompany = "";
-					string sAssemblyProduct = "";
-
-					string folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-					object[] attributes = currentAssembly.GetCustomAttributes( true );
-
-					foreach (object attr in attributes)
-					{
-						if ( attr is AssemblyCompanyAttribute )
-						{
-							sCompany = ((AssemblyCompanyAttribute)attr).Company;
-						}
-						if ( attr is AssemblyTitleAttribute )
-						{
-							sAssemblyProduct = ((AssemblyTitleAttribute)attr).Title;
-						}
-					}
-
-					// If either attribute is absent its value stays empty and Path.Combine adds no
-					// folder level for it.
-					sLogDir = Path.Combine( folder, sCompany);
-					sLogDir = Path.Combine( sLogDir, sAssemblyProduct);
-				}
-
-				if ( ! Directory.Exists( sLogDir ) )
-				{
-					Directory.CreateDirectory( sLogDir );
-				}
-
-				string sLogFileFullPath = Path.Combine( sLogDir, sLogFileName );
-				// Rotation must happen before AppendText opens the file, otherwise the file would
-				// still be open while rotation deletes and rewrites it.
-				RotateLogFile( sLogFileFullPath );
-				m_LogFileStreamWriter = File.AppendText( sLogFileFullPath );
-			}
-			catch( Exception )
-			{
-				return;
-			}
-
-			// Set only after the writer was opened, so WriteString never touches a null writer.
-			m_bInitialized = true;
-
-			m_LogFileStreamWriter.WriteLine("\r\n------------------------- Logger Initialized -------------------------");
-			WriteString( LogSeverity.Warning, sVersion );	
-		}
 
 		
 		public void WriteString( LogSeverity logSeverity, string format, params object[] objects)

@@ -10,7 +10,7 @@ namespace WelneNex.Utils
 	/// A logger class.  The log file has both a maximum size and a 
 	/// maximum count on the output kept after the log file becomes too large
 	/// </summary>
-	public class GenericLogger
+	public partial class GenericLogger
 	{
 		///<summary> The severity levels for the logger</summary>
 		public enum LogSeverity
@@ -28,10 +28,6 @@ namespace WelneNex.Utils
 			Error
 		};	// public enum
 
-		/// <summary>
-		/// Five megabytes (5 * 1024 * 1024); rotation starts once the file reaches this size.
-		/// </summary>
-		private const int LogFileMaxSize = 5242880;
 		/// <summary>
 		/// Only the last 5120 characters of an oversized log are kept (5 * 1024).
 		/// </summary>
@@ -55,23 +51,6 @@ namespace WelneNex.Utils
             m_LogFileStreamWriter = null;
 		}
 
-        /// <summary>
-        /// This function closes the logger
-        /// </summary>
-        ~GenericLogger()
-        {
-            try
-            {
-                if ( m_LogFileStreamWriter != null )
-                {
-                    m_LogFileStreamWriter.Close();
-                    m_LogFileStreamWriter = null;
-                }
-            }
-            catch ( Exception )
-            {
-            }
-        }
 
 
 		/// <summary>
@@ -163,108 +142,7 @@ namespace WelneNex.Utils
             WriteString( LogSeverity.Warning, sVersionInfo );
         }
 
-		public void WriteString( LogSeverity logSeverity, string format, params object[] objects )
-		{
-            if ( ! m_bInitialized )
-                return;
 
-            // Locking on this serializes writes from several threads to the one writer.
-            lock( this )
-            {
-                // Only the file threshold is applied here; m_LogSeverityDebugString is stored but
-                // never read in this method.
-                if ( logSeverity < m_LogSeverityFile )
-                    return;
-
-                System.DateTime currentTime = System.DateTime.Now;
-                int nThreadID = System.Threading.Thread.CurrentThread.GetHashCode();
-                
-                if ( logSeverity == LogSeverity.Error )
-                    m_LogFileStreamWriter.Write( "ERROR: " );
-
-                //---------------------------------------------------------------------------------
-                // This section of code tries to get the name of the calling method.  If it
-                // can't, it just writes out "unknown"
-                //---------------------------------------------------------------------------------
-                string sMethodName = "unknown";
-                StackTrace stackTrace = new StackTrace();
-                if ( stackTrace.FrameCount > 0 )
-                {
-                    // Frame 0 is WriteString itself; frame 1 is its caller.
-                    StackFrame stackFrame = stackTrace.GetFrame( 1 );
-                    MethodBase methodReflection = stackFrame.GetMethod();
-                    string sFullPath = methodReflection.DeclaringType.ToString();
-
-                    // This gets just the type name without its namespace.
-                    int nLastSlash = sFullPath.LastIndexOf( '.' );
-                    // Keeps the text after the last dot, e.g. WelneNex.Utils.Foo becomes Foo; a
-                    // nested type keeps its Outer+Inner form.
-                    if ( nLastSlash > 0 )
-                    {
-                        sFullPath = sFullPath.Substring( sFullPath.LastIndexOf( '.' ) + 1 );
-                    }
-                
-                    sMethodName = sFullPath + '.' + methodReflection.Name;
-                }
-
-                // Throws FormatException when the format and arguments disagree, and that
-                // exception escapes to the caller.
-                string sWriteString = String.Format( format, objects );
-                m_LogFileStreamWriter.WriteLine( "[{0} {1} PID:{2} Thread: {3}] : [Method: {4}] : {5}",
-                    currentTime.ToLongTimeString(), currentTime.ToLongDateString(),
-                    m_nProcessID, nThreadID, sMethodName, sWriteString );
-
-                m_LogFileStreamWriter.Flush();
-            }
-		}
-
-        private void RotateLogFile( string sLogFileName )
-        {
-            lock( this )
-            {
-                try
-                {
-                    if ( ! File.Exists( sLogFileName ) )
-                    {
-                        return;
-                    }
-
-                    FileInfo fileInfo = new FileInfo( sLogFileName );
-                    // The cast limits this to files under 2 GB; larger lengths wrap and can skip
-                    // rotation.
-                    int nLength = (int) fileInfo.Length;
-
-                    if ( nLength < LogFileMaxSize )
-                    {
-                        return;
-                    }
-
-
-                    string sFileOutput;
-                    using ( StreamReader sr = new StreamReader( sLogFileName ) )
-                    {
-                        sFileOutput = sr.ReadToEnd();
-                    }
-
-                    File.Delete( sLogFileName );
-
-                    // Cut by characters, not bytes, and the kept text may begin mid-line.
-                    sFileOutput = sFileOutput.Substring( sFileOutput.Length - LogFileTruncatedSize );
-
-                    StreamWriter sw = File.AppendText( sLogFileName );
-                    sw.Write( sFileOutput );
-                    sw.Flush();
-                    sw.Close();
-                }
-                catch ( Exception )
-                {
-                    // If trimming fails the whole log is deleted so it cannot keep growing; a
-                    // throw here escapes to Initialize, which then leaves the logger
-                    // uninitialized.
-                    File.Delete( sLogFileName );
-                }
-            }
-        }
 	}	// class GenericLogger
 
 }	// namespace WelneNex.Utils

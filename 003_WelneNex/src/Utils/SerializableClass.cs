@@ -11,7 +11,7 @@ namespace WelneNex.Utils
 	/// Base for objects saved as XML at ClassInstancePath, with a dirty flag so unchanged data is
 	/// not rewritten.
 	/// </summary>
-	public class SerializableClass
+	public partial class SerializableClass
 	{
 		protected string m_sClassInstancePath;
 		protected bool m_bClassDataDirty;
@@ -120,52 +120,6 @@ namespace WelneNex.Utils
 				if( m_GenericLogger != null )
 					m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "{0}\r\n{1}", e.Message, e.StackTrace );
 			}
-		}
-		public void WriteToDisk()
-		{
-			if( !m_bClassDataDirty )
-				return;
-
-			if( m_sClassInstancePath == null)
-				return;
-
-			if( m_sClassInstancePath == string.Empty )
-			{
-				if( m_GenericLogger != null )
-					m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "Empty m_sClassInstancePath" );
-				return;
-			}
-			// Serializing to a side file first means a failed write never truncates the existing
-			// settings file.
-			string tempFilePath	= m_sClassInstancePath + ".temp";
-			FileStream outputFile = null;
-			try
-			{
-				string instanceDirectoryPath = System.IO.Path.GetDirectoryName(m_sClassInstancePath);
-				if( System.IO.Directory.Exists( instanceDirectoryPath ) == false )
-					System.IO.Directory.CreateDirectory( instanceDirectoryPath );
-				outputFile	= new FileStream( tempFilePath, FileMode.Create );
-				XmlSerializer	serializer	= new XmlSerializer( GetType() );
-				serializer.Serialize( outputFile, this );
-				outputFile.Close();
-				// File.Move fails if the target exists, so the old file is deleted first.
-				if( File.Exists( m_sClassInstancePath ))
-					File.Delete( m_sClassInstancePath );
-				File.Move( tempFilePath, m_sClassInstancePath );
-
-			}
-			catch( Exception e )
-			{
-				if( outputFile != null )
-					outputFile.Close();
-				if( File.Exists( tempFilePath ))
-					File.Delete( tempFilePath );
-				if( m_GenericLogger != null )
-					m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "{0}\r\n{1}", e.Message, e.StackTrace );
-			}
-			// Cleared even after a failure, so a failed save is not retried until something
-			// changes again.
-			m_bClassDataDirty = false;
 		}
 
 	}

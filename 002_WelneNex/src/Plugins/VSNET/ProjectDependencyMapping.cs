@@ -61,32 +61,11 @@ namespace WelneNex.Plugins.VSNET
 	/// One pending unit of work: a project and the tree node collection its children should be
 	/// added to.
 	/// </summary>
-	public class ProjectQueueItem
+	internal partial class ProjectQueueItem
 	{
-		TreeNodeCollection		m_Nodes;
-		Project					m_Project;
 
 
-		public ProjectQueueItem( TreeNodeCollection nodes, Project project )
-		{
-			m_Project = project;
-			m_Nodes = nodes;
-		}
 
-		public TreeNodeCollection Nodes
-		{
-			get
-			{
-				return m_Nodes;
-			}
-		}
 
-		public Project Project
-		{
-			get
-			{
-				return m_Project;
-			}
-		}
 	}
 }

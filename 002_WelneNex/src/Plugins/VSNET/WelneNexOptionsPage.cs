@@ -17,38 +17,18 @@ namespace WelneNex.Plugins.VSNET {
   /// create a custom options page in the Options dialog, in order to
   /// control the behavior of the WelneNex.Plugins.VSNET add-in.
   /// </summary>
-	[ProgId("WelneNex.Plugins.VSNET.WelneNexOptionsPage"), Guid("A1868615-026B-4BEB-8847-D96FE9698D69")]
-	public class WelneNexOptionsPage : System.Windows.Forms.UserControl, EnvDTE.IDTToolsOptionsPage {
+	public partial class WelneNexOptionsPage : System.Windows.Forms.UserControl, EnvDTE.IDTToolsOptionsPage {
     #region Class Data
 
     #region Constants
 
     #endregion
 
-    /// <summary>
-    /// One logger is shared by every instance of the page and records Warning and above.
-    /// </summary>
-    private static GenericLogger s_Logger = InitializeLogger();
 
     #region Instance Data
 
-    private System.Windows.Forms.GroupBox groupBoxBuildRefresh;
-    private System.Windows.Forms.Label labelRefresh;
-    private System.Windows.Forms.Label labelMinutes;
-    private System.Windows.Forms.TextBox textBoxMinutes;
-    private System.Windows.Forms.CheckBox checkBoxTurnOnRefresh;
-      private System.Windows.Forms.ToolTip m_toolTip;
-      private System.Windows.Forms.HelpProvider m_helpProvider;
-    private System.Windows.Forms.GroupBox groupBoxWelneNexWindows;
 
-      private System.ComponentModel.IContainer components;
 
-      bool m_bOldShowConsoleExplorer;
-      bool m_bOldShowBuildInfo;
-      private System.Windows.Forms.CheckBox checkBoxShowConsoleExplorer;
-      private System.Windows.Forms.CheckBox checkBoxShowBuildInfo;
-      private System.Windows.Forms.CheckBox checkBoxShowBuildLog;
-      bool m_bOldShowBuildLog;
 
     #endregion
     #endregion
@@ -61,15 +41,6 @@ namespace WelneNex.Plugins.VSNET {
 
     #region Class Constructors
 
-    public WelneNexOptionsPage() {
-      InitializeComponent();
-
-      // These calls replace the designer tooltips with each control's accessible description.
-      m_toolTip.SetToolTip( textBoxMinutes, textBoxMinutes.AccessibleDescription );
-      m_toolTip.SetToolTip( checkBoxShowConsoleExplorer, checkBoxShowConsoleExplorer.AccessibleDescription );
-      m_toolTip.SetToolTip( checkBoxShowBuildInfo, checkBoxShowBuildInfo.AccessibleDescription );
-      m_toolTip.SetToolTip( checkBoxShowBuildLog, checkBoxShowBuildLog.AccessibleDescription );
-    }
     #endregion
 
     #region Class Properties
@@ -83,16 +54,6 @@ namespace WelneNex.Plugins.VSNET {
 
     #region Class Methods
 
-    /// <summary>
-    /// The logger is named "WelneNexOptions" and is tied to this assembly.
-    /// </summary>
-    private static GenericLogger InitializeLogger() {
-      GenericLogger ret;
-
-      ret = new GenericLogger();
-      ret.Initialize( GenericLogger.LogSeverity.Warning, GenericLogger.LogSeverity.Warning, null, "WelneNexOptions", System.Reflection.Assembly.GetExecutingAssembly() );
-      return ret;
-    }
     #endregion
     #region Instance Methods
 
@@ -421,142 +382,19 @@ namespace WelneNex.Plugins.VSNET {
 
     }
 
-    private void WelneNexOptions_Load(object sender, System.EventArgs e) {
-      try {
-        // If StaticSettings cannot be read or given the logger, the settings are initialized again
-        // and the logger is attached a second time. An exception from that retry reaches the outer
-        // handler and is logged.
-        try {
-          // It's possible that the settings wasn't properly initialized
-          if (Settings.StaticSettings == null)
-            Settings.InitializeSettings();
 
-          // The settings object writes its messages through this page's logger.
-          Settings.StaticSettings.GenericLogger = s_Logger;
-        } catch (Exception) {
-          Settings.InitializeSettings();
-          Settings.StaticSettings.GenericLogger = s_Logger;
-        }
-      
-        checkBoxTurnOnRefresh.Checked = Settings.StaticSettings.BuildRefreshEnabled;
-        textBoxMinutes.Text = Settings.StaticSettings.BuildRefreshMinutes.ToString();
 
-        // These hold the window visibility values as they were when the page loaded.
-        m_bOldShowConsoleExplorer = Settings.StaticSettings.ShowConsoleExplorerWindow;
-        m_bOldShowBuildInfo = Settings.StaticSettings.ShowBuildInfoWindow;
-        m_bOldShowBuildLog = Settings.StaticSettings.ShowBuildLogWindow;
 
-        checkBoxShowConsoleExplorer.Checked = m_bOldShowConsoleExplorer;
-        checkBoxShowBuildInfo.Checked = m_bOldShowBuildInfo;
-        checkBoxShowBuildLog.Checked = m_bOldShowBuildLog;
 
-        // Setting Checked above raises CheckedChanged only when the value actually changes, so
-        // this call is needed to sync the minutes controls when refresh is already unchecked at
-        // load.
-        UpdateRefreshSettingsEnabled();
-      } catch (Exception ex) {
-        s_Logger.WriteString( GenericLogger.LogSeverity.Exception, "{0}\r\n{1}", ex.Message, ex.StackTrace );
-      }
-    }
 
-    /// <summary>
-    /// Triggered when this custom options page is created in the Tools | Options
-    /// dialog. The implementation is required as part of the IDTToolsOptionsPage
-    /// interface, but does not have to do anything.
-    /// </summary>
-    /// <param name="DTEObject">The root OM automation object.</param>
-	  public virtual void OnAfterCreated(DTE DTEObject) {
-    }
-
-    /// <summary>
-    /// Not used, the implementation is required as part of the interface.
-    /// </summary>
-    /// <param name="PropertiesObject"></param>
-	  public virtual void GetProperties(ref object PropertiesObject) {
-      try {
-        // A null value tells the IDE that this page exposes no automation properties object.
-        PropertiesObject = null;
-      } catch (Exception e) {
-        s_Logger.WriteString( GenericLogger.LogSeverity.Exception, "{0}\r\n{1}", e.Message, e.StackTrace );
-      }
-    }
-
-    /// <summary>
-    /// Triggered when the OK button is clicked in the Tools | Options dialog.
-    /// The implementation stores the settings to disk and updates the
-    /// refresh timer and the add-in windows.
-    /// </summary>
-	  public virtual void OnOK() {
-      // Every failure is logged instead of being thrown, so the Options dialog still closes
-      // normally.
-      try {
-        // The interval is saved even when refresh is turned off, because the disabled text box
-        // still holds a value.
-        Settings.StaticSettings.BuildRefreshEnabled = checkBoxTurnOnRefresh.Checked;
-        uint minutes;
-        // If the text does not parse, the stored interval is left as it was. This happens for
-        // empty text, which the digit filter can produce, or for a number above uint.MaxValue,
-        // such as "99999999999".
-        if( uint.TryParse( textBoxMinutes.Text, out minutes ) )
-          Settings.StaticSettings.BuildRefreshMinutes = minutes;
-        Settings.StaticSettings.ShowConsoleExplorerWindow = checkBoxShowConsoleExplorer.Checked;
-        Settings.StaticSettings.ShowBuildInfoWindow = checkBoxShowBuildInfo.Checked;
-        Settings.StaticSettings.ShowBuildLogWindow = checkBoxShowBuildLog.Checked;
-
-        // The settings are written to disk before the timer and windows are updated, so they are
-        // stored even if the updates below throw.
-        Settings.StaticSettings.WriteToDisk();
-
-        // BuildInfo may not exist yet. Without this check, the timer update would throw and be
-        // logged.
-        if( BFConnect.StaticConnect.BuildInfo != null )
-          BFConnect.StaticConnect.BuildInfo.UpdateTimer();
-
-        // This runs on every OK, whether or not any visibility check box changed.
-        BFConnect.StaticConnect.ShowWelneNexWindows();
-
-      } catch (Exception e) {
-        s_Logger.WriteString( GenericLogger.LogSeverity.Exception, "{0}\r\n{1}", e.Message, e.StackTrace );
-      }
-	  }
-
-    /// <summary>
-    /// Triggered when the Cancel button is clicked in the Tools | Options dialog.
-    /// The implementation does not have to do anything.
-    /// </summary>
-	  public virtual void OnCancel() {
-	  }
-
-    /// <summary>
-    /// Triggered when the Help button is clicked in the Tools | Options dialog.
-    /// The implementation shows the help file.
-    /// </summary>
-	  public virtual void OnHelp() {
-      try {
-        // The help topic name is passed unchanged to BFConnect.ShowHelp.
-        BFConnect.ShowHelp( "WelneNex_WelneNexOptions" );
-      } catch (Exception e) {
-        s_Logger.WriteString( GenericLogger.LogSeverity.Exception, "{0}\r\n{1}", e.Message, e.StackTrace );
-      }
-    }
     #endregion
 
     #region Instance Event Handlers
 
-    private void textBoxMinutes_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
-    }
 
-    private void groupBoxBuildRefresh_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
-    }
 
-    private void checkBoxTurnOnRefresh_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
-    }
 
-    private void labelRefresh_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
-    }
 
-    private void labelMinutes_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
-    }
 
     /// <summary>
     /// Any failure while toggling the enabled state is ignored so that clicking the check box never
@@ -569,15 +407,6 @@ namespace WelneNex.Plugins.VSNET {
       }
     }
 
-    /// <summary>
-    /// The label and text box follow the check box. When refresh is off, the interval cannot be
-    /// edited.
-    /// </summary>
-    private void UpdateRefreshSettingsEnabled() {
-      labelRefresh.Enabled = checkBoxTurnOnRefresh.Checked;
-      labelMinutes.Enabled = checkBoxTurnOnRefresh.Checked;
-      textBoxMinutes.Enabled = checkBoxTurnOnRefresh.Checked;
-    }
 
     private void textBoxMinutes_TextChanged(object sender, System.EventArgs e) {
       System.Text.StringBuilder builder = new System.Text.StringBuilder();

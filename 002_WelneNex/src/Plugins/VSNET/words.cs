@@ -2,8 +2,6 @@ namespace WelneNex.Plugins.VSNET {
 /// <summary>
 /// Anchor type for the string resources loaded by Settings.
 /// </summary>
-internal class words {
-	public words() {
-	}
+internal partial class words {
 }
 } //namespace

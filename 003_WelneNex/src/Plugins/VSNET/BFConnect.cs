@@ -15,7 +15,6 @@ using EnvDTE;
 using EnvDTE80;
 
 using WelneNex.Utils;
-using WelneNex.API;
 using System.Collections.Specialized;
 
 
@@ -49,11 +48,6 @@ namespace WelneNex.Plugins.VSNET
 		private const string SHOW_WINDOWS_COMMAND = "ShowWelneNexWindows";
 		private const string SHOW_WINDOWS_COMMAND_FULLNAME = PLUGIN_NAME + "." + SHOW_WINDOWS_COMMAND;
 
-		/// <summary>
-		/// Created when the type is first touched, before any constructor runs, so the constructor
-		/// can hand it to the shared settings.
-		/// </summary>
-		private static readonly GenericLogger s_Logger = InitializeLogger();
 
 		/// <summary>
 		/// The last constructed instance; it is overwritten each time a BFConnect is created.
@@ -99,17 +93,11 @@ namespace WelneNex.Plugins.VSNET
 		// scenarios occur
 		private Assembly m_CurrentAssembly;
 
-		internal static _DTE ApplicationObject { get { return m_applicationObject; } }
 
-		internal static BFConnect StaticConnect { get { return s_ConnectInstance; } }
 
-		internal static GenericLogger Logger { get { return s_Logger; } }
 
-		internal BuildLog BuildLog { get { return m_BuildLog; } }
 
-		internal BuildInfo BuildInfo { get { return m_BuildInfo; } }
 
-		internal ConsoleExplorer ConsoleExplorer { get { return m_ConsoleExplorer; } }
 
 		/// <summary>
 		/// Warning is passed for both severity levels, so the Debug add-in listing in OnConnection
@@ -508,106 +496,6 @@ namespace WelneNex.Plugins.VSNET
 			}
 		}
 
-		public void QueryStatus(String commandName, vsCommandStatusTextWanted neededText, ref vsCommandStatus status, ref object commandText)
-		{
-			try
-			{
-				// Status is set only when no text is requested; for text queries it is left as the
-				// host passed it.
-				if(neededText == vsCommandStatusTextWanted.vsCommandStatusTextWantedNone)
-				{
-					if(commandName == SHOW_WINDOWS_COMMAND_FULLNAME)
-					{
-						// you'll get the 0x80010005 error if you tell the command
-						// to be disabled at the command line since the CommandBar object
-						// is not created
-						if (this.m_bCommandLineInvocation == true)
-							status = vsCommandStatus.vsCommandStatusUnsupported;
-						else
-							status = vsCommandStatus.vsCommandStatusEnabled | vsCommandStatus.vsCommandStatusSupported;
-						return;
-					}
-
-					if(commandName == SET_REFLECTION_COMMAND_FULLNAME)
-					{
-						// you'll get the 0x80010005 error if you tell the command
-						// to be disabled at the command line since the CommandBar object
-						// is not created
-						if (this.m_bCommandLineInvocation == true)
-							status = vsCommandStatus.vsCommandStatusUnsupported;
-						else
-							status = vsCommandStatus.vsCommandStatusEnabled | vsCommandStatus.vsCommandStatusSupported;
-						return;
-					}
-
-					// RunReflection stays enabled in every mode because it is the command meant
-					// for the command window and command line.
-					if(commandName == RUN_REFLECTION_COMMAND_FULLNAME)
-					{
-                        // the command must always be enabled to respond when not UI bound
-                        status = vsCommandStatus.vsCommandStatusEnabled | vsCommandStatus.vsCommandStatusSupported;                  
-                        return;
-
-					}
-
-					if(commandName == RUN_SELECTED_REFLECTION_COMMAND_FULLNAME)
-					{
-						// you'll get the 0x80010005 error if you tell the command
-						// to be disabled at the command line since the CommandBar object
-						// is not created
-						if (this.m_bCommandLineInvocation == true)
-							status = vsCommandStatus.vsCommandStatusUnsupported;
-						else
-						{
-							// Until the UI has loaded, the command reports enabled without looking
-							// at the selection.
-							if (m_bUILoaded == false)
-							{
-								status = vsCommandStatus.vsCommandStatusEnabled | vsCommandStatus.vsCommandStatusSupported;
-								return;
-							}
-				
-							// check to see if it should be enabled/disabled
-							Project activeProject = VisStudioUtils.GetSelectedProject(m_applicationObject,true);
-				
-							// When no project is selected, status is left unchanged and only an
-							// error is logged.
-							if (activeProject == null)
-							{
-								Logger.WriteString(GenericLogger.LogSeverity.Error,"Unable to get the current project");
-								return;
-							}
-				
-							ProjectReflectorSettings projectSettings = ProjectReflectorSettings.GetReflectorSettings(activeProject);
-				
-							// With no reflection settings, or settings that are inactive, the
-							// command shows as supported and latched but not enabled.
-							if (projectSettings == null)
-							{
-								status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusLatched;
-								return;
-							}
-							if (projectSettings.ReflectorFileData.Active == false)
-							{
-								status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusLatched;
-								return;
-							}
-
-							status = vsCommandStatus.vsCommandStatusEnabled | vsCommandStatus.vsCommandStatusSupported;
-						}
-				
-						return; 
-					}
-
-					status = vsCommandStatus.vsCommandStatusUnsupported;
-				}
-			}
-			catch (Exception err)
-			{
-				Logger.WriteString(GenericLogger.LogSeverity.Error,"{0}\r\n{1}",err.Message,err.StackTrace);
-			}
-			return; 
-		}
 
 		/// <summary>Implements the Exec method of the IDTCommandTarget interface. This is called when the command is invoked.</summary>
 		/// <param term='commandName'>The name of the command to execute.</param>
@@ -960,39 +848,5 @@ namespace WelneNex.Plugins.VSNET
 			}
 		}
 
-		/// <summary>
-		/// Splits on spaces, keeping single- or double-quoted runs whole and stripping their
-		/// quotes. For example, a 'b c' "d" gives a, b c, d. Returns null for null input, and an
-		/// empty collection for empty input.
-		/// </summary>
-		private StringCollection GetCommandArguments(string varIn)
-		{
-			if (varIn == null)
-				return null;
-
-			StringCollection outStrings = new StringCollection();
-
-			// Each match takes one argument and the whitespace after it, so NextMatch begins at
-			// the next argument.
-			for (Match argMatch = Regex.Match(varIn, @"(('[^']*')|(""[^""]*"")|([^ ]+))\s*");
-				argMatch.Success;
-				argMatch = argMatch.NextMatch() )
-			{
-				// Group 1 is never empty: a quoted form has at least its two quotes and the bare
-				// form at least one character, so indexing [0] is in range.
-				String argument = argMatch.Groups[1].Value;
-
-				// if an argument is quoated
-				if ((argument[0] == '\'') || (argument[0] == '\"'))
-				{
-					// then remove the quotes
-					argument = argument.Substring(1, argument.Length - 2);
-				}
-
-				outStrings.Add(argument);
-
-			}
-			return outStrings;
-		}
 	}
 }

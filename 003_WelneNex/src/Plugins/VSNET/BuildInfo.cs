@@ -13,13 +13,8 @@ namespace WelneNex.Plugins.VSNET
 	/// Lists the builds of the currently selected project.
 	/// </summary>
 	[Guid("73661877-C306-4524-99EA-3C8FAC5BCE70")]
-	public class BuildInfo : System.Windows.Forms.UserControl
+	public partial class BuildInfo : System.Windows.Forms.UserControl
 	{
-		/// <summary>
-		/// Indices into imageListToggleButtons, in pairs of shown and hidden icons. They must match
-		/// the image order in that list's resource stream.
-		/// </summary>
-		static readonly int COMPLETED_ICON_INDEX = 0;
 		static readonly int COMPLETED_HIDE_ICON_INDEX = 1;
 		static readonly int RUNNING_ICON_INDEX = 2;
 		static readonly int RUNNING_HIDE_ICON_INDEX = 3;
@@ -146,10 +141,6 @@ namespace WelneNex.Plugins.VSNET
 		}
 
 
-		~BuildInfo()
-		{
-			timerBuildInfoRefresh.Enabled = false;
-		}
 
 
 		public void LoadProjectInfo(WelneNex.API.Project projectToLoad, bool bForceRefresh)
@@ -477,75 +468,8 @@ namespace WelneNex.Plugins.VSNET
 		#endregion
 		
 		
-		private void listViewBuildResults_SelectedIndexChanged(object sender, System.EventArgs e)
-		{
-			ListView.SelectedListViewItemCollection	listViewSelection = listViewBuildResults.SelectedItems;
-
-			// Changing the selection can raise this event while nothing is selected, for instance
-			// when the list is cleared during a rebuild, so an empty selection is ignored.
-			if(listViewSelection.Count == 0)
-			{
-				//
-				// Shouldn't really happen, but no biggie
-				//
-				return;
-			}
-
-			// MultiSelect is false in InitializeComponent, so more than one selected item is only
-			// logged.
-			if(listViewSelection.Count != 1)
-			{
-				//
-				// Uh... shouldn't happen
-				//
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "Shouldn't have multi-select!");
-				return;
-			}
-
-			ListViewItem	selectedItem	= listViewSelection[0];
-
-			// Tag is set to the build in AddBuildToListView, so anything else is logged and
-			// skipped.
-			if(!(selectedItem.Tag is API.Build))
-			{
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "Expected Build, had type: {0}", selectedItem.Tag.GetType().FullName);
-				return;
-			}
-
-			if(BFConnect.StaticConnect.BuildLog == null)
-			{
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "BuildLog was null!");
-				return;
-			}
-
-			// Exceptions are logged, not allowed to escape the event handler.
-			try
-			{
-				BFConnect.StaticConnect.BuildLog.LoadBuildData((API.Build)selectedItem.Tag);
-			}
-			catch(System.Exception exc)
-			{
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "{0}\r\n{1}", exc.Message, exc.StackTrace);
-			}
-		}
 
 
-		private void pictureBoxCompleted_Click(object sender, System.EventArgs e)
-		{
-			try
-			{
-				// Every toggle follows the same order: flip the cached flag, persist it, update
-				// the icon, then rebuild the list from the builds already held.
-				m_bCompletedBuildsShown		= !m_bCompletedBuildsShown;
-				Settings.StaticSettings.ShowCompletedBuilds = m_bCompletedBuildsShown;
-				UpdateCompletedImage();
-				UpdateShownBuildsList();
-			}
-			catch(System.Exception exc)
-			{
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "{0}\r\n{1}", exc.Message, exc.StackTrace);
-			}
-		}
 
 		/// <summary>
 		/// When the state is shown, the description offers the "hide" text, and the reverse when
@@ -567,85 +491,10 @@ namespace WelneNex.Plugins.VSNET
 			m_ToolTip.SetToolTip(pictureBoxLocked, pictureBoxLocked.AccessibleDescription);
 		}
 
-		public void UpdateArchivedImage()
-		{
-			if (m_bArchivedBuildsShown)
-			{
-				pictureBoxArchived.Image				= imageListToggleButtons.Images[ARCHIVED_ICON_INDEX];
-				pictureBoxArchived.AccessibleDescription	= m_sHideArchivedAccessibilityText;
-			}
-			else
-			{
-				pictureBoxArchived.Image				= imageListToggleButtons.Images[ARCHIVED_HIDE_ICON_INDEX];
-				pictureBoxArchived.AccessibleDescription	= m_sShowArchivedAccessibilityText;
-			}
 
-			m_ToolTip.SetToolTip(pictureBoxArchived, pictureBoxArchived.AccessibleDescription);
-		}
 
-		public void UpdateCompletedImage()
-		{
-			if (m_bCompletedBuildsShown)
-			{
-				pictureBoxCompleted.Image					= imageListToggleButtons.Images[COMPLETED_ICON_INDEX];
-				pictureBoxCompleted.AccessibleDescription	= m_sHideCompletedAccessibilityText;
-			}
-			else
-			{
-				pictureBoxCompleted.Image					= imageListToggleButtons.Images[COMPLETED_HIDE_ICON_INDEX];
-				pictureBoxCompleted.AccessibleDescription	= m_sShowCompletedAccessibilityText;
-			}
 
-			m_ToolTip.SetToolTip(pictureBoxCompleted, pictureBoxCompleted.AccessibleDescription);
-		}
-
-		public void UpdateRunningImage()
-		{
-			if (m_bRunningBuildsShown)
-			{
-				pictureBoxRunning.Image						= imageListToggleButtons.Images[RUNNING_ICON_INDEX];
-				pictureBoxRunning.AccessibleDescription		= m_sHideRunningAccessibilityText;
-			}
-			else
-			{
-				pictureBoxRunning.Image						= imageListToggleButtons.Images[RUNNING_HIDE_ICON_INDEX];
-				pictureBoxRunning.AccessibleDescription		= m_sShowRunningAccessibilityText;
-			}
-
-			m_ToolTip.SetToolTip(pictureBoxRunning, pictureBoxRunning.AccessibleDescription);
-		}
-
-		public void UpdateWaitingImage()
-		{
-			if (m_bWaitingBuildsShown)
-			{
-				pictureBoxWaiting.Image						= imageListToggleButtons.Images[WAITING_ICON_INDEX];
-				pictureBoxWaiting.AccessibleDescription		= m_sHideWaitingAccessibilityText;
-			}
-			else
-			{
-				pictureBoxWaiting.Image						= imageListToggleButtons.Images[WAITING_HIDE_ICON_INDEX];
-				pictureBoxWaiting.AccessibleDescription		= m_sShowWaitingAccessibilityText;
-			}
-			
-			m_ToolTip.SetToolTip(pictureBoxWaiting, pictureBoxWaiting.AccessibleDescription);
-		}
 		
-		public void ClearBuildListForConsole(API.ManagementConsole consoleToClear)
-		{
-			if (m_CurrentProject == null)
-				return;
-
-			// Only clears when the console belongs to the project on display. m_CurrentProject is
-			// kept, so a later non-forced load of the same project returns early.
-			if(consoleToClear != m_CurrentProject.ManagementConsole)
-				return;
-
-			listViewBuildResults.Items.Clear();
-			
-			if (BFConnect.StaticConnect.BuildLog != null)
-				BFConnect.StaticConnect.BuildLog.ClearBuildData();
-		}
 
 		private void UpdateShownBuildsListOnCorrectThread()
 		{
@@ -711,14 +560,6 @@ namespace WelneNex.Plugins.VSNET
 			BFConnect.ApplicationObject.StatusBar.Clear();
 		}
 
-		public delegate void UpdateShownBuildsListDelegate();
-		private void UpdateShownBuildsList()
-		{
-			UpdateShownBuildsListDelegate	updateDelegate = new UpdateShownBuildsListDelegate(UpdateShownBuildsListOnCorrectThread);
-			// Invoke runs the rebuild synchronously on the thread that owns the control's handle,
-			// so timer and click callers all share one path. It needs the handle to exist.
-			Invoke(updateDelegate);
-		}
 
 		public void AddBuildToListView(API.Build currentBuild)
 		{
@@ -747,91 +588,9 @@ namespace WelneNex.Plugins.VSNET
 			listViewBuildResults.Items.Add(newItem);
 		}
 		
-		private void pictureBoxRunning_Click(object sender, System.EventArgs e)
-		{
-			try
-			{
-				m_bRunningBuildsShown		= !m_bRunningBuildsShown;
-				Settings.StaticSettings.ShowRunningBuilds = m_bRunningBuildsShown;
-				UpdateRunningImage();
-				UpdateShownBuildsList();
-			}
-			catch(System.Exception exc)
-			{
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "{0}\r\n{1}", exc.Message, exc.StackTrace);
-			}
-		}
 
-		private void pictureBoxWaiting_Click(object sender, System.EventArgs e)
-		{
-			try
-			{
-				m_bWaitingBuildsShown		= !m_bWaitingBuildsShown;
-				Settings.StaticSettings.ShowWaitingBuilds = m_bWaitingBuildsShown;
-				UpdateWaitingImage();
-				UpdateShownBuildsList();
-			}
-			catch(System.Exception exc)
-			{
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "{0}\r\n{1}", exc.Message, exc.StackTrace);
-			}	
-		}
 
-		private void listViewBuildResults_ColumnClick(object sender, System.Windows.Forms.ColumnClickEventArgs e)
-		{
-			try
-			{
-				// Determine if clicked column is already the column that is being sorted.
-				if ( e.Column == lvwColumnSorter.SortColumn )
-				{
-					// Reverse the current sort direction for this column.
-					if (lvwColumnSorter.Order == System.Windows.Forms.SortOrder.Ascending)
-					{
-						lvwColumnSorter.Order = System.Windows.Forms.SortOrder.Descending;
-					}
-					else
-					{
-						lvwColumnSorter.Order = System.Windows.Forms.SortOrder.Ascending;
-					}
-				}
-				else
-				{
-					// Set the column number that is to be sorted; default to ascending.
-					lvwColumnSorter.SortColumn	= e.Column;
-					lvwColumnSorter.Order		= System.Windows.Forms.SortOrder.Ascending;
-				}
 
-				// Perform the sort with these new sort options.
-				listViewBuildResults.Sort();
-			}
-			catch(System.Exception exc)
-			{
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "{0}\r\n{1}", exc.Message, exc.StackTrace);
-			}
-		}
-
-		/// <summary>
-		/// Wired to both the list and the control's KeyUp. F5 rebuilds the list from the builds
-		/// already held without a server sync. If BuildLog is null, the call throws and the
-		/// exception is logged.
-		/// </summary>
-		private void BuildInfo_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
-		{
-			try
-			{
-				if (e.KeyCode == Keys.F5)
-				{
-					// Marks F5 handled so it isn't processed further.
-					e.Handled = true;
-					UpdateShownBuildsList();
-					BFConnect.StaticConnect.BuildLog.RefreshBuildData();
-				}
-			}
-			catch(System.Exception exc)
-			{
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "{0}\r\n{1}", exc.Message, exc.StackTrace);
-			}
-		}
 
 		private void timerBuildInfoRefresh_Tick(object sender, System.EventArgs e)
 		{
@@ -857,35 +616,7 @@ namespace WelneNex.Plugins.VSNET
 			timerBuildInfoRefresh.Enabled			= Settings.StaticSettings.BuildRefreshEnabled && timerBuildInfoRefresh.Interval > 0;
 		}
 
-		private void pictureBoxLocked_Click(object sender, System.EventArgs e)
-		{
-			try
-			{
-				m_bLockedBuildsShown				= !m_bLockedBuildsShown;
-				Settings.StaticSettings.ShowLockedBuilds = m_bLockedBuildsShown;
-				UpdateLockedImage();
-				UpdateShownBuildsList();
-			}
-			catch(System.Exception exc)
-			{
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "{0}\r\n{1}", exc.Message, exc.StackTrace);
-			}
-		}
 
-		private void pictureBoxArchived_Click(object sender, System.EventArgs e)
-		{
-			try
-			{
-				m_bArchivedBuildsShown				= !m_bArchivedBuildsShown;
-				Settings.StaticSettings.ShowArchivedBuilds = m_bArchivedBuildsShown;
-				UpdateArchivedImage();
-				UpdateShownBuildsList();
-			}
-			catch(System.Exception exc)
-			{
-				BFConnect.Logger.WriteString(GenericLogger.LogSeverity.Error, "{0}\r\n{1}", exc.Message, exc.StackTrace);
-			}
-		}
 
 		private void BuildInfo_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent)
 		{

@@ -13,14 +13,8 @@ namespace WelneNex.Plugins.VSNET
 	/// class to COM.
 	/// </summary>
 	[Guid("3618DF43-E529-46f9-AA5F-6C3A4B38B2D1")]
-	public class ConsoleExplorer : System.Windows.Forms.UserControl
+	public partial class ConsoleExplorer : System.Windows.Forms.UserControl
 	{
-		public static ConsoleExplorer s_ConsoleExplorer;
-		/// <summary>
-		/// These are indexes into imageListProjectExplorer and must match the order of images in
-		/// its ImageStream.
-		/// </summary>
-		private static readonly int ICON_Console_Selected = 0;
 		private static readonly int ICON_Console_UnSelected = 1;
 		private static readonly int ICON_ConsoleError_Selected = 2;
 		private static readonly int ICON_ConsoleError_UnSelected = 3;
@@ -48,11 +42,6 @@ namespace WelneNex.Plugins.VSNET
 
 		private System.Windows.Forms.TreeNode	m_NoConsolesNode;
 
-		/// <summary>
-		/// The signature must match AddNodeOnCorrectThread for the Invoke calls to bind.
-		/// </summary>
-		public delegate void AddTreeNodeDelegate(TreeNodeCollection nodes,
-																							 TreeNode nodeToAdd);
 
 		public ConsoleExplorer()
 		{
@@ -245,20 +234,6 @@ namespace WelneNex.Plugins.VSNET
 			}
 		}
 
-		/// <summary>
-		/// Clean up any resources being used.
-		/// </summary>
-		protected override void Dispose( bool disposing )
-		{
-			if( disposing )
-			{
-				if(components != null)
-				{
-					components.Dispose();
-				}
-			}
-			base.Dispose( disposing );
-		}
 
 		#region Component Designer generated code
 		/// <summary>
@@ -464,28 +439,6 @@ namespace WelneNex.Plugins.VSNET
 			}
 		}
 
-		public bool
-		AddNewConsole()
-		{
-			ManagementConsoleSettings managementConsoleSettings = new ManagementConsoleSettings();
-			// A new console starts as an empty ManagementConsole that the properties dialog fills
-			// in.
-			WelneNex.API.ManagementConsole managementConsole = new WelneNex.API.ManagementConsole();
-			managementConsoleSettings.ManagementConsole = managementConsole;
-
-			string title = Settings.ResourceManager.GetString("EditConsoleNewTitle");
-			EditConsolePropertiesForm propForm = new EditConsolePropertiesForm(title, managementConsoleSettings);
-			// The result is read before the dialog is disposed and then acted on after.
-			DialogResult res = propForm.ShowDialog();
-			propForm.Dispose();
-			if(res != DialogResult.OK)
-			{
-				return false;
-			}
-
-			AddConsole(managementConsoleSettings);
-			return true;
-		}
 
 		////////////////////////////////////////////////////////////////////////////////
 		// End New Console Code
@@ -858,14 +811,6 @@ namespace WelneNex.Plugins.VSNET
 			}
 		}
 
-		public void
-		LoadProjectInfo()
-		{
-			//Because this is a time consuming call, do it on its own thread
-			ThreadStart threadStart = new ThreadStart(this.LoadSlowUIComponents);
-			System.Threading.Thread projectLoaderThread = new System.Threading.Thread(threadStart);
-			projectLoaderThread.Start();
-		}
 
 		private void
 		LoadSlowUIComponents()

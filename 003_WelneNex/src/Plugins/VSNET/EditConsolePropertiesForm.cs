@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace WelneNex.Plugins.VSNET
 {
-    public class EditConsolePropertiesForm : System.Windows.Forms.Form
+    public partial class EditConsolePropertiesForm : System.Windows.Forms.Form
     {
         private ManagementConsoleSettings m_managementConsoleSettings;
 
@@ -61,40 +61,6 @@ namespace WelneNex.Plugins.VSNET
             get { return m_textBoxDomain.Text; }
         }
 
-        public EditConsolePropertiesForm( String sFormTitle, ManagementConsoleSettings managementConsoleSettings )
-        {
-            m_managementConsoleSettings = managementConsoleSettings;
-
-            m_OriginalConsoleURI = m_managementConsoleSettings.ManagementConsole.WelneNexConsoleURL;
-            m_OriginalConsoleLogin = m_managementConsoleSettings.ManagementConsole.Login;
-
-            InitializeComponent();
-
-            // Must follow InitializeComponent, which creates the boxes and loads the
-            // AccessibleDescription text reused as tooltips.
-            m_ToolTip.SetToolTip( m_textBoxConsoleName, m_textBoxConsoleName.AccessibleDescription );
-            m_ToolTip.SetToolTip( m_textBoxConsoleURL, m_textBoxConsoleURL.AccessibleDescription );
-            m_ToolTip.SetToolTip( m_textBoxUserName, m_textBoxUserName.AccessibleDescription );
-            m_ToolTip.SetToolTip( m_textBoxPassword, m_textBoxPassword.AccessibleDescription );
-            m_ToolTip.SetToolTip( m_textBoxDomain, m_textBoxDomain.AccessibleDescription );
-
-            // Set after InitializeComponent so the caller's title replaces the designer title.
-            this.Text = sFormTitle;
-            m_textBoxConsoleName.Text = managementConsoleSettings.Name;
-            
-            // A missing URL shows as an empty box.
-            if( m_managementConsoleSettings.ManagementConsole.WelneNexConsoleURL != null )
-            {
-                m_textBoxConsoleURL.Text = m_managementConsoleSettings.ManagementConsole.WelneNexConsoleURL.ToString();
-            }
-            else
-            {
-                m_textBoxConsoleURL.Text = "";
-            }
-            m_textBoxUserName.Text = m_managementConsoleSettings.ManagementConsole.Login;
-            m_textBoxPassword.Text = m_managementConsoleSettings.ManagementConsole.Password;
-            m_textBoxDomain.Text = m_managementConsoleSettings.ManagementConsole.Domain;
-        }
 
 
         protected override void Dispose( bool disposing )
@@ -495,74 +461,6 @@ namespace WelneNex.Plugins.VSNET
 
         }
 
-        private void m_buttonOK_Click(object sender, System.EventArgs e)
-        {
-            try
-            {
-                // UriBuilder assumes http when the text has no scheme. Malformed text throws
-                // UriFormatException, which keeps the dialog open with nothing saved.
-                UriBuilder uriBuilder = new UriBuilder( m_textBoxConsoleURL.Text );
-
-                foreach( ManagementConsoleSettings currSettings in Settings.StaticSettings.ManagementConsoleList )
-                {
-                    // Reference comparison skips the entry being edited. A duplicate means the
-                    // same scheme, host, port and path (query and fragment are ignored) and an
-                    // exactly equal, case-sensitive login. The same address with another login is
-                    // allowed.
-                    if( ((object)currSettings != (object)m_managementConsoleSettings)
-                     && (currSettings.ManagementConsole.WelneNexConsoleURL.GetLeftPart(UriPartial.Path) == uriBuilder.Uri.GetLeftPart(UriPartial.Path))
-                     && (currSettings.ManagementConsole.Login == m_textBoxUserName.Text) )
-                    {
-                        String sMessageBoxText = String.Format( Settings.ResourceManager.GetString("DuplicateConsoleText"), currSettings.Name );
-                        String sCaption = Settings.ResourceManager.GetString("DuplicateConsoleTitle");
-                        MessageBox.Show( sMessageBoxText, sCaption, MessageBoxButtons.OK, MessageBoxIcon.Error );
-                        return;
-                    }
-                }
-
-                if( m_managementConsoleSettings.ProjectReflectorSettingsList.Length > 0 )
-                {
-                    // Only a URL or login change triggers the warning. Name, password and domain
-                    // edits never do.
-                    if( (m_OriginalConsoleURI != uriBuilder.Uri)
-                     || (m_OriginalConsoleLogin != m_textBoxUserName.Text) )
-                    {
-                        String sMessageBoxText = Settings.ResourceManager.GetString("UpdateLinkedReflectorsText");
-                        String sCaption        = Settings.ResourceManager.GetString("UpdateLinkedReflectorsTitle");
-                        if( MessageBox.Show( sMessageBoxText, sCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning ) != DialogResult.OK )
-                        {
-                            // Declining the warning restores only the URL and login. Other edits
-                            // remain and the dialog stays open.
-                            m_textBoxConsoleURL.Text = m_OriginalConsoleURI.ToString();
-                            m_textBoxUserName.Text = m_OriginalConsoleLogin;
-                            return;
-                        }
-                    }
-                }
-
-                // Fields are written only after both checks pass, so a rejected or cancelled OK
-                // leaves the settings untouched.
-                m_managementConsoleSettings.Name = m_textBoxConsoleName.Text;
-                m_managementConsoleSettings.ManagementConsole.Login    = m_textBoxUserName.Text;
-                m_managementConsoleSettings.ManagementConsole.Password = m_textBoxPassword.Text;
-                m_managementConsoleSettings.ManagementConsole.Domain = m_textBoxDomain.Text;
-                m_managementConsoleSettings.ManagementConsole.WelneNexConsoleURL = uriBuilder.Uri;
-            }
-            catch( UriFormatException theUriFormatException )
-            {
-                MessageBox.Show( theUriFormatException.ToString() );
-                // Don't assign to ConsoleURL and don't dismiss Dialog.
-                return;
-            }
-            catch( Exception )
-            {
-            }
-
-            // Reached after a successful save and also after any exception other than
-            // UriFormatException was caught above.
-            DialogResult = DialogResult.OK;
-            Close();
-        }
 
 
         private void m_buttonCancel_Click(object sender, System.EventArgs e)

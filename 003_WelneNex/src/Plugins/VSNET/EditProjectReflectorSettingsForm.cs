@@ -1818,7 +1818,7 @@ namespace WelneNex.Plugins.VSNET
   /// Pairs a project with the node collection its subtree is added under, for the breadth-first
   /// walk.
   /// </summary>
-  internal class ProjectQueueItem
+  internal partial class ProjectQueueItem
   {
     private TreeNodeCollection m_Nodes;
     private EnvDTE.Project m_Project;

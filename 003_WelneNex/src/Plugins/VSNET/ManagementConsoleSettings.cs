@@ -14,7 +14,7 @@ namespace WelneNex.Plugins.VSNET
 	/// Sorted by Name through IComparable. Owns its ProjectReflectorSettings entries and points
 	/// each one's ManagementConsoleSettings back at this instance.
 	/// </summary>
-	public class ManagementConsoleSettings : IComparable
+	public partial class ManagementConsoleSettings : IComparable
 	{
 		private WelneNex.API.ManagementConsole	m_ManagementConsole;
 		private string								m_sName;
@@ -63,21 +63,6 @@ namespace WelneNex.Plugins.VSNET
 			}
 		}
 
-		/// <summary>
-		/// Excluded from XML serialization, so it is never persisted with the other settings.
-		/// </summary>
-		[System.Xml.Serialization.XmlIgnore]
-		public string ToolTipText
-		{
-			get
-			{
-				return m_sToolTipText;
-			}
-			set 
-			{
-				m_sToolTipText = value;
-			}
-		}
 
 		/// <summary>
 		/// The getter returns a new array each call, so changing that array leaves the stored list
@@ -109,10 +94,6 @@ namespace WelneNex.Plugins.VSNET
 
 		#endregion
 
-		public ManagementConsoleSettings()
-		{
-			m_ProjectReflectorSettingsArray = new ArrayList();
-		}
 
 		#region Public accessor methods
 

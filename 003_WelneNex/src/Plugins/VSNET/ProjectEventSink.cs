@@ -4,7 +4,7 @@ using EnvDTE;
 
 namespace WelneNex.Plugins.VSNET
 {
-	public class ProjectEventSink
+	public partial class ProjectEventSink
 	{
 		EnvDTE._DTE m_applicationObject;
 		

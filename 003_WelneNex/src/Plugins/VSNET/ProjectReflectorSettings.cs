@@ -19,7 +19,7 @@ namespace WelneNex.Plugins.VSNET
 /// Links one IDE project to a server project and step. The reflected file lists and environment
 /// live in a side file next to the project file, not in these settings.
 /// </summary>
-public class ProjectReflectorSettings
+public partial class ProjectReflectorSettings
 {
 	#region Member Fields
 
@@ -30,7 +30,6 @@ public class ProjectReflectorSettings
 	public const string		ReflectorFileExtension = ".bforgeref";
 	private bool			m_bLocalOverride;
 	private string			m_sPathToProjectFile;
-	private ReflectorFileData m_ReflectorFileData;
 	private string			m_sUniqueName;
 	private System.Guid		m_ProjectGUID;
 	private uint			m_nProjectID;
@@ -189,51 +188,7 @@ public class ProjectReflectorSettings
 		return true;
 	}
 
-	/// <summary>
-	/// Returns the first entry across all consoles whose GUID equals the project's. When both GUIDs
-	/// are Guid.Empty, UniqueName must also match. Side-file data is loaded before the entry is
-	/// returned. Returns null when nothing matches.
-	/// </summary>
-	public static ProjectReflectorSettings GetReflectorSettings(EnvDTE.Project project)
-	{
-		System.Guid ProjectGuid = VisStudioUtils.GetProjectGuid(project);
-		foreach(ManagementConsoleSettings managementConsoleSettings in Settings.StaticSettings.ManagementConsoleList)
-		{
-			foreach(ProjectReflectorSettings projectReflectorSettings in managementConsoleSettings.ProjectReflectorSettingsList)
-			{
-                if (ProjectGuid == projectReflectorSettings.GUID)
-                {
-                    if ((ProjectGuid != System.Guid.Empty)
-                        || (project.UniqueName == projectReflectorSettings.UniqueName))
-                    {
-                        projectReflectorSettings.LoadProjectFileData(project);
-                        return projectReflectorSettings;
-                    }
-                }
-			}
-		}
-		return null;
-	}
 
-	/// <summary>
-	/// Cached after the first call, so later changes to the side file are not picked up by this
-	/// instance.
-	/// </summary>
-	public ReflectorFileData LoadProjectFileData(EnvDTE.Project project)
-	{
-		if(m_ReflectorFileData != null)
-			return m_ReflectorFileData;
-
-		string path = project.FileName + ReflectorFileExtension;
-		m_ReflectorFileData = new ReflectorFileData();
-		m_ReflectorFileData.ClassInstancePath = path;
-		m_ReflectorFileData.ReadFromDisk();
-		// Reassigned after ReadFromDisk so the instance ends with this project's path, whatever
-		// the read left there.
-		m_ReflectorFileData.ClassInstancePath = path;
-
-		return m_ReflectorFileData;
-	}
 
 	/// <summary>
 	/// In command-line mode this only prints a message and never retries. In the IDE, OK on both

@@ -7,7 +7,7 @@ using WelneNex.Utils;
 
 namespace WelneNex.Plugins.VSNET
 {
-	public class ReflectorFileData : SerializableClass
+	public partial class ReflectorFileData : SerializableClass
 	{
 		private StringDictionary		m_DictionaryCheckedItems;
 		private DictionaryEntry[]		m_DictionaryCheckedItemEntries;

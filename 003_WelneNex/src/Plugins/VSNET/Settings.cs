@@ -12,7 +12,7 @@ namespace WelneNex.Plugins.VSNET
 	/// User preferences saved to Settings.xml under local application data; every setter marks the
 	/// data dirty only on an actual change.
 	/// </summary>
-	public class Settings : SerializableClass
+	public partial class Settings : SerializableClass
 	{
 		#region class properties
 
@@ -36,24 +36,6 @@ namespace WelneNex.Plugins.VSNET
 
 
 		#region public properties
-		/// <summary>
-		/// Write-only hook that lets callers force or cancel the next save.
-		/// </summary>
-		public bool ClassDataDirty
-		{
-			set{ m_bClassDataDirty = value; }
-		}
-		public bool BuildRefreshEnabled
-		{
-			get{ return m_bBuildRefreshEnabled; }
-			set
-			{
-				if( m_bBuildRefreshEnabled == value )
-					return;
-				m_bClassDataDirty = true;
-				m_bBuildRefreshEnabled = value;
-			}
-		}
 		public uint BuildRefreshMinutes
 		{
 			get{ return m_nBuildRefreshMinutes; }
@@ -307,7 +289,6 @@ namespace WelneNex.Plugins.VSNET
 
 
 		#region class private data
-		private static readonly ResourceManager s_ResourceManager = new ResourceManager(typeof(words));
 		#endregion
 
 	}

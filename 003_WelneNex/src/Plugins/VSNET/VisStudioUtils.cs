@@ -14,9 +14,8 @@ namespace WelneNex.Plugins.VSNET
 	/// Static helpers over the Visual Studio automation model. Every method reads live IDE state,
 	/// so results depend on the current selection and loaded solution.
 	/// </summary>
-	public class VisStudioUtils
+	public partial class VisStudioUtils
 	{
-		public const string SolutionItemsKind = "{66A26720-8FB5-11D2-AA7E-00C04F688DDE}";
 		public const string MiscItemsKind = "{66A2671D-8FB5-11D2-AA7E-00C04F688DDE}";
 		public const string WebProjects2005Kind = "{E24C65DC-7377-472b-9ABA-BC803B73C61A}";
 		public const string EnterpriseTemplateProjectKind = "{7D353B21-6E36-11D2-B35A-0000F81F0C06}";
@@ -285,33 +284,7 @@ namespace WelneNex.Plugins.VSNET
 
         #region Code cut and pasted from .NET sample code
 
-        private EnvDTE.UIHierarchyItem GetActiveUIHierarchyProjectItem(EnvDTE._DTE applicationObject)
-        {
-            EnvDTE.UIHierarchyItem result;
 
-            result = (EnvDTE.UIHierarchyItem)applicationObject.Windows.Item(EnvDTE.Constants.vsext_wk_SProjectWindow);
-            return result;
-        }
-
-        public void GetUIHierarchyItem(EnvDTE.UIHierarchyItem UIHitem, ref EnvDTE.vsCommandStatus statusOption)
-        {
-            if (UIHitem.UIHierarchyItems.Count == 0)
-                return;
-
-            if (UIHitem.IsSelected)
-            {
-                if (UIHitem.Name == "something bad")
-                {
-                    statusOption = EnvDTE.vsCommandStatus.vsCommandStatusInvisible;
-                    statusOption = EnvDTE.vsCommandStatus.vsCommandStatusUnsupported;
-                }
-            }
-
-            foreach (EnvDTE.UIHierarchyItem childitem in UIHitem.UIHierarchyItems)
-            {
-                GetUIHierarchyItem(childitem, ref statusOption);
-            }
-        }
 
         /// <summary>
         /// Returns the given node when it or any descendant is selected, not the selected
@@ -357,7 +330,7 @@ namespace WelneNex.Plugins.VSNET
     /// Pairs a project item with a path string; both values are stored as given and are read-only
     /// afterward.
     /// </summary>
-    public class ProjectItemWithPath
+    public partial class ProjectItemWithPath
     {
         private string m_path;
         private EnvDTE.ProjectItem m_projectItem;

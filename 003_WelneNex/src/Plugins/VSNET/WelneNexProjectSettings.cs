@@ -3,7 +3,7 @@ namespace WelneNex.Plugins.VSNET
 	/// <summary>
 	/// Pairs a server project with the tooltip text shown for it.
 	/// </summary>
-	public class WelneNexProjectSettings
+	public partial class WelneNexProjectSettings
 	{
 		#region member variables
 		WelneNex.API.Project m_Project;

@@ -5,7 +5,7 @@ namespace WelneNex.Plugins.VSNET
 	/// <summary>
 	/// Its type anchors the ResourceManager that Settings uses to look up localized dialog strings.
 	/// </summary>
-	class words
+	partial class words
 	{
 		public words()
 		{
