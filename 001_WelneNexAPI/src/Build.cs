@@ -480,10 +480,8 @@ namespace WelneNex.API {
 
 		internal static long ConvertUnixTimeToFileTime(uint unixTime) {
 			// 116444736000000000 is the number of 100 ns ticks between 1601 and 1970. The
-			// multiplication happens in uint, so any Unix time above 429 overflows and wraps
-			// before widening; for example, 1000 becomes 1410065408. The long literal widens only
-			// the sum.
-			long fileTime = unixTime * 10000000 + 116444736000000000L;
+			// multiplication is done in long, so no Unix time overflows.
+			long fileTime = (long)unixTime * 10000000 + 116444736000000000L;
 			return fileTime;
 		}
 

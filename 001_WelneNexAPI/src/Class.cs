@@ -321,7 +321,7 @@ namespace WelneNex.API
 				case BuildKeepType.Keep1Pass:
 					return "KeepPass";
 				case BuildKeepType.OnlyFailed:
-					return "Only Failed";
+					return "Passed";
 				case BuildKeepType.OnlyPassed:
 					return "Only Passed";
 				default:

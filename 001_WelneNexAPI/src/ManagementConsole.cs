@@ -26,7 +26,8 @@ namespace WelneNex.API
 		public enum DatabaseSchemeVersion
 		{
 			Scheme37,
-			Scheme70
+			Scheme70,
+			Scheme50
 		}
 		
 		#region Attributes

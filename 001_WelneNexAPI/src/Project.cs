@@ -232,8 +232,8 @@ namespace WelneNex.API
 		{
 			get
 			{
-				// This passes Waiting with bAllStates true, the same arguments as WaitingBuilds,
-				// so the two lists come from identical queries but are cached separately.
+				// This passes Waiting with bAllStates true, so the state is ignored and every build
+				// of the project is listed; the state lists below pass false.
 				if (m_AllBuilds == null)
 					m_AllBuilds = GetBuildList(Build.State.Waiting, true);
 				return m_AllBuilds;
@@ -246,7 +246,7 @@ namespace WelneNex.API
 			get
 			{
 				if (m_CompletedBuilds == null)
-					m_CompletedBuilds = GetBuildList(Build.State.Complete, true);
+					m_CompletedBuilds = GetBuildList(Build.State.Complete, false);
 				return m_CompletedBuilds;
 			}
 		}
@@ -257,7 +257,7 @@ namespace WelneNex.API
 			get
 			{
 				if (m_LockedBuilds == null)
-					m_LockedBuilds = GetBuildList(Build.State.Locked, true);
+					m_LockedBuilds = GetBuildList(Build.State.Locked, false);
 				return m_LockedBuilds;
 			}
 		}
@@ -268,7 +268,7 @@ namespace WelneNex.API
 			get
 			{
 				if (m_RunningBuilds == null)
-					m_RunningBuilds = GetBuildList(Build.State.Running, true);
+					m_RunningBuilds = GetBuildList(Build.State.Running, false);
 				return m_RunningBuilds;
 			}
 		}
@@ -279,7 +279,7 @@ namespace WelneNex.API
 			get
 			{
 				if (m_WaitingBuilds == null)
-					m_WaitingBuilds = GetBuildList(Build.State.Waiting, true);
+					m_WaitingBuilds = GetBuildList(Build.State.Waiting, false);
 				return m_WaitingBuilds;
 			}
 		}

@@ -5,7 +5,6 @@ namespace WelneNex.API
 	using System.Resources;
 	using System.Reflection;
 	using System.Xml.XPath;
-	using WelneNex.API.APIException;
 
 
 	#region Schedule Class

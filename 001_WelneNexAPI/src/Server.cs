@@ -6,7 +6,6 @@ namespace WelneNex.API
 	using System.Resources;
 	using System.Reflection;
 	using System.Xml.XPath;
-	using WelneNex.API.APIException;
 
 
 	#region Server Class
