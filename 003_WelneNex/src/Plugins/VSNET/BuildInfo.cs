@@ -1,5 +1,3 @@
-using WelneNex.BFConnect;
-using WelneNex.Exceptions;
 using WelneNex.Utils;
 using EnvDTE;
 
@@ -530,7 +528,7 @@ namespace WelneNex.Plugins.VSNET
 						break;
 					}
 
-					case API.Build.State.Completed:
+					case API.Build.State.Complete:
 					{
 						if(!m_bCompletedBuildsShown)
 							continue;
@@ -577,7 +575,7 @@ namespace WelneNex.Plugins.VSNET
 			// must keep its images in the same order as the State enum.
 			int imageIndex				= (int)currentBuild.BuildState;
 			// if the build state is "repeat pending" - use the 'Waiting' icon.
-			if (currentBuild.BuildState == API.Build.State.Repeat)
+			if (currentBuild.BuildState == API.Build.State.PreProcessing)
 				imageIndex				= 0;
 
 			// add the item

@@ -405,12 +405,12 @@ public class BuildLog : System.Windows.Forms.UserControl
             for (int i = 0; i < log_data.Length; i++)
             {
                 // A close approximation of WelneNex console version X
-                if (buildStepResult.ManagementConsole.SchemeVersion == ManagementConsole.DatabaseSchemeVersion.VersionX)
+                if (buildStepResult.ManagementConsole.SchemeVersion == ManagementConsole.DatabaseSchemeVersion.Scheme37)
                 {
                     if (log_data[i].Message.StartsWith("EXEC: "))
                         CurrentNode = CommandNode;
                 }
-                else if (log_data[i].MessageLogType == BuildLogData.LogType.Detail)
+                else if (log_data[i].MessageLogType == BuildLogData.LogType.EXEC)
                     CurrentNode = CommandNode;
                 else
                     CurrentNode = DetailsNode;

@@ -94,9 +94,9 @@ namespace WelneNex.Plugins.VSNET
 					//if this is a library, skip it if using old version server
 					if (project.IsLibrary)
 					{
-						// A library is left out when the server's scheme version is Unknown or
-						// SVersion50. On newer schemes it is shown with the library icons.
-						if( project.ManagementConsole.SchemeVersion == WelneNex.API.ManagementConsole.DatabaseSchemeVersion.Unknown || project.ManagementConsole.SchemeVersion == WelneNex.API.ManagementConsole.DatabaseSchemeVersion.SVersion50) {
+						// A library is left out when the server's scheme version is Scheme37 or
+						// Scheme50. On newer schemes it is shown with the library icons.
+						if( project.ManagementConsole.SchemeVersion == WelneNex.API.ManagementConsole.DatabaseSchemeVersion.Scheme37 || project.ManagementConsole.SchemeVersion == WelneNex.API.ManagementConsole.DatabaseSchemeVersion.Scheme50) {
 							continue;
 						}
 						NormalImageIndex		= ICON_Library_Selected;

@@ -146,7 +146,7 @@ namespace WelneNex.Plugins.VSNET
       }
       catch ( Exception exception )
       {
-        BFConnect.Logger.WriteString( WelneNex.Utils.GenericLogger.LogSeverity.Fatal,
+        BFConnect.Logger.WriteString( WelneNex.Utils.GenericLogger.LogSeverity.Error,
           "{0}\r\n{1}", exception.Message, exception.StackTrace );
       }
     }
@@ -245,7 +245,7 @@ namespace WelneNex.Plugins.VSNET
       }
       catch ( Exception exception )
       {
-        BFConnect.Logger.WriteString( WelneNex.Utils.GenericLogger.LogSeverity.Fatal,
+        BFConnect.Logger.WriteString( WelneNex.Utils.GenericLogger.LogSeverity.Error,
           "{0}\r\n{1}", exception.Message, exception.StackTrace );
       }
     }
@@ -311,7 +311,7 @@ namespace WelneNex.Plugins.VSNET
       }
       catch ( Exception exception )
       {
-        BFConnect.Logger.WriteString( WelneNex.Utils.GenericLogger.LogSeverity.Fatal,
+        BFConnect.Logger.WriteString( WelneNex.Utils.GenericLogger.LogSeverity.Error,
           "{0}\r\n{1}", exception.Message, exception.StackTrace );
       }
     }
@@ -1569,7 +1569,7 @@ namespace WelneNex.Plugins.VSNET
       }
       catch ( Exception exception )
       {
-        BFConnect.Logger.WriteString( WelneNex.Utils.GenericLogger.LogSeverity.Fatal,
+        BFConnect.Logger.WriteString( WelneNex.Utils.GenericLogger.LogSeverity.Error,
           "{0}\r\n{1}", exception.Message, exception.StackTrace );
       }
     }
