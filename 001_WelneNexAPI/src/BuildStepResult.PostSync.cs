@@ -25,6 +25,8 @@ namespace WelneNex.API
 			// A negative chain id asks the step to wait for the chained project.
 			m_bProjectPassChainWait = m_nProjectIDPassChainAndWaitInfo < 0;
 			m_bProjectFailChainWait = m_nProjectIDFailChainAndWaitInfo < 0;
+			// A step read again drops the log lines cached from before, so they are read again too.
+			m_BuildLogData = null;
 		}
 	}
 }

@@ -582,7 +582,7 @@ namespace WelneNex.API
 				}
 
 				// Log data is read once and cached; later calls return the same array even if the
-				// database changes.
+				// database changes, until Sync reads the step again.
 				if (m_BuildLogData != null)
 				{
 					return m_BuildLogData;

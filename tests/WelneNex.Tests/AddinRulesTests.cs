@@ -7,6 +7,7 @@ using Xunit;
 
 namespace WelneNex.Tests
 {
+	[Collection("DevEnv")]
 	public class AddinRulesTests
 	{
 		static string TempFolder()

@@ -15,7 +15,7 @@ namespace WelneNex.Tests
 {
 	/// <summary>The add-in's connect class keeps its host in statics, so these run apart from other tests.</summary>
 	[CollectionDefinition("DevEnv", DisableParallelization = true)]
-	public class DevEnvCollection
+	public class DevEnvCollection : ICollectionFixture<AddinSettingsHome>
 	{
 	}
 

@@ -293,6 +293,7 @@ public class BuildLog : System.Windows.Forms.UserControl
                 // Each node's Tag is the BuildStepResult stored when the tree was loaded, and its
                 // Result is read after Sync.
                 BuildStepResult buildStepResult = (BuildStepResult)node.Tag;
+                buildStepResult.Sync();
 
                 // This status check must be kept in sync with the status check in MakeNode()
                 int iconIndex = (Int32)buildStepResult.Result;
@@ -306,8 +307,8 @@ public class BuildLog : System.Windows.Forms.UserControl
                     node.ImageIndex = iconIndex;
                     // Collapsing and leaving only a placeholder makes AfterExpand treat the node
                     // as unfilled and load it again.
-                    node.Nodes.Clear();
                     node.Collapse();
+                    node.Nodes.Clear();
 
                     TreeNode dummy_node = new TreeNode(m_sDetailsText, ICON_Empty, ICON_Empty);
                     node.Nodes.Add(dummy_node);
