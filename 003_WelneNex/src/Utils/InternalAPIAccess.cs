@@ -45,6 +45,17 @@ namespace WelneNex.Utils
 		}
 
 		/// <summary>
+		/// Whether the console has been connected (Refresh), which the API needs before its first call.
+		/// </summary>
+		public static bool IsConnected(ManagementConsole managementConsole)
+		{
+			if (managementConsole == null)
+				throw new ArgumentNullException("managementConsole");
+
+			return FindField(typeof(ManagementConsole), "m_uriConsole").GetValue(managementConsole) != null;
+		}
+
+		/// <summary>
 		/// Posts a reflect request: the files (zip archives) are uploaded with the relative path and
 		/// the environment lines ("S:name:value\n"), and the server starts a build of the step.
 		/// Returns the new build, or null when the console gave no information back.

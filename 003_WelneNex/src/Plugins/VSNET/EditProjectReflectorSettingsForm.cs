@@ -77,7 +77,7 @@ namespace WelneNex.Plugins.VSNET
       try
       {
         m_ErrorNameCollection = new StringCollection();
-        m_AllFilesList = new StringDictionary();
+        m_AllFilesList = new CaseKeepingStringDictionary();
 
         m_VSProject = project;
         m_bShowWorkspaceTabFirst = bShowWorkspaceTabFirst;
@@ -1315,6 +1315,7 @@ namespace WelneNex.Plugins.VSNET
 
       try
       {
+        m_ManagementConsoleSettings.Connect();
         foreach ( WelneNex.API.Project project in m_ManagementConsole.Projects )
         {
           if ( !project.IsLibrary )
@@ -1444,11 +1445,19 @@ namespace WelneNex.Plugins.VSNET
       {
         // only update project files when all data is known
         m_ProjectReflectorSettings.ReflectorFileData.DictionaryAllFiles = this.m_AllFilesList;
+        // A checked file gone from the project has no node to uncheck: it goes with it, or the
+        // run would find it missing again after every review.
+        foreach ( string file in new ArrayList( m_ReflectorFileData.DictionaryCheckedItems.Keys ) )
+          if ( !m_AllFilesList.ContainsKey( file ) )
+            m_ReflectorFileData.DictionaryCheckedItems.Remove( file );
       }
 
       // Marks the data for saving; cancel clears this mark.
       m_ProjectReflectorSettings.ReflectorFileData.Dirty = true;
       Settings.StaticSettings.ClassDataDirty = true;
+      // Saved now too, not only when the IDE exits: a command-line RunReflection reads them.
+      m_ProjectReflectorSettings.ReflectorFileData.WriteToDisk();
+      Settings.StaticSettings.WriteToDisk();
     }
 
     private void buttonCancel_Click( object sender, System.EventArgs e )

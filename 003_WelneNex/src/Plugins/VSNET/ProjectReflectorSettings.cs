@@ -281,6 +281,7 @@ public partial class ProjectReflectorSettings
 
 		try
 		{
+			m_ManagementConsoleSettings.Connect();
 			// Get our project and step objects
 			foreach(WelneNex.API.Project proj in m_ManagementConsoleSettings.ManagementConsole.Projects)
 			{

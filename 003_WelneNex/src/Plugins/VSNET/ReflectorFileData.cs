@@ -52,8 +52,8 @@ namespace WelneNex.Plugins.VSNET
 				m_DictionaryCheckedItemEntries = value;
 				foreach(DictionaryEntry dictEntry in m_DictionaryCheckedItemEntries)
 				{
-					// StringDictionary stores keys in lower case, so key case is lost on a round
-					// trip. A duplicate or null key throws, and an entry read this way leaves the
+					// Keys keep their case (CaseKeepingStringDictionary). A duplicate or null key
+					// throws, and an entry read this way leaves the
 					// dictionary partly filled.
 					m_DictionaryCheckedItems.Add(dictEntry.Key as string, dictEntry.Value as string);
 				}
@@ -125,9 +125,9 @@ namespace WelneNex.Plugins.VSNET
     public ReflectorFileData() 
 	{
 		// Initalize the Dicitonary
-		m_DictionaryCheckedItems		= new StringDictionary();
-		m_DictionaryAllFiles			= new StringDictionary();	
-		m_DictionaryEnvironment			= new StringDictionary();
+		m_DictionaryCheckedItems		= new CaseKeepingStringDictionary();
+		m_DictionaryAllFiles			= new CaseKeepingStringDictionary();	
+		m_DictionaryEnvironment			= new CaseKeepingStringDictionary();
 		// Initialize the DictionaryEntry
 		m_DictionaryCheckedItemEntries	= new DictionaryEntry[0];
 		m_DictionaryAllFileEntries		= new DictionaryEntry[0];

@@ -35,7 +35,7 @@ namespace WelneNex.Plugins.VSNET
 
 		/// <summary>
 		/// Reads the GUID straight from the project file on disk. Returns Guid.Empty for extensions
-		/// other than .csproj, .vcproj and .vbproj, when the attribute is absent, or when reading
+		/// other than .csproj, .vcproj and .vbproj, when the GUID is absent, or when reading
 		/// or parsing throws.
 		/// </summary>
 		public static System.Guid GetProjectGuid( EnvDTE.Project project )
@@ -81,6 +81,9 @@ namespace WelneNex.Plugins.VSNET
                         reader.MoveToContent();
                         guidString = reader.GetAttribute("ProjectGuid", null);
                     }
+					// MSBuild project files (VS2005 on) hold it as a ProjectGuid element instead
+					if (guidString == null && (projLower.EndsWith(".csproj") || projLower.EndsWith(".vbproj")) && reader.ReadToFollowing("ProjectGuid"))
+						guidString = reader.ReadElementContentAsString();
 
 					reader.Close();
                     sr.Close();
