@@ -37,6 +37,18 @@ namespace WelneNex.Tests
 	/// </summary>
 	sealed class AddinHost : IDisposable
 	{
+		/// <summary>The console as the properties dialog leaves it in the settings.</summary>
+		internal static void AddLocalConsole(Settings settings, Uri url)
+		{
+			ManagementConsoleSettings console = new ManagementConsoleSettings();
+			console.Name = "Local";
+			console.ManagementConsole = new ManagementConsole();
+			console.ManagementConsole.WelneNexConsoleURL = url;
+			console.ManagementConsole.Login = ConsoleServerFixture.Login;
+			console.ManagementConsole.Password = ConsoleServerFixture.Password;
+			settings.AddManagementConsole(console);
+		}
+
 		public readonly Ide Ide;
 		public readonly MainForm Form;
 		public readonly DTE2 Dte;

@@ -25,19 +25,9 @@ namespace WelneNex.Tests
 			m_Server = server;
 		}
 
-		/// <summary>The console as the properties dialog leaves it in the settings.</summary>
 		Action<Settings> WithConsole()
 		{
-			return settings =>
-			{
-				ManagementConsoleSettings console = new ManagementConsoleSettings();
-				console.Name = "Local";
-				console.ManagementConsole = new ManagementConsole();
-				console.ManagementConsole.WelneNexConsoleURL = m_Server.Url;
-				console.ManagementConsole.Login = ConsoleServerFixture.Login;
-				console.ManagementConsole.Password = ConsoleServerFixture.Password;
-				settings.AddManagementConsole(console);
-			};
+			return settings => AddLocalConsole(settings, m_Server.Url);
 		}
 
 		/// <summary>Right-click on white space, New Console, and the properties dialog filled in and OK'd.</summary>

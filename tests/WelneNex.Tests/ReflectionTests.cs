@@ -60,16 +60,7 @@ namespace WelneNex.Tests
 			m_Step = m_ConsoleProject.Steps.Single(s => s.Name == "compile");
 
 			// The console as the properties dialog leaves it in the settings; the Console Explorer connects it.
-			m_Host = new AddinHost(m_Home, settings =>
-			{
-				ManagementConsoleSettings console = new ManagementConsoleSettings();
-				console.Name = "Local";
-				console.ManagementConsole = new ManagementConsole();
-				console.ManagementConsole.WelneNexConsoleURL = server.Url;
-				console.ManagementConsole.Login = ConsoleServerFixture.Login;
-				console.ManagementConsole.Password = ConsoleServerFixture.Password;
-				settings.AddManagementConsole(console);
-			});
+			m_Host = new AddinHost(m_Home, settings => AddLocalConsole(settings, server.Url));
 			OpenSolution();
 		}
 
