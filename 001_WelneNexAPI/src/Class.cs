@@ -122,6 +122,10 @@ namespace WelneNex.API
 		{
 			get
 			{				
+				if (!m_bSynched)
+				{
+					Sync();
+				}
 				return m_nKeepCount;
 			}
 		}		
@@ -133,6 +137,10 @@ namespace WelneNex.API
 		{
 			get
 			{				
+				if (!m_bSynched)
+				{
+					Sync();
+				}
 				return m_nBuildKeepType;
 			}
 		}
@@ -148,6 +156,10 @@ namespace WelneNex.API
 		{
 			get
 			{				
+				if (!m_bSynched)
+				{
+					Sync();
+				}
 				return m_nKeepDays;
 			}
 		}	
@@ -159,6 +171,10 @@ namespace WelneNex.API
 		{
 			get
 			{				
+				if (!m_bSynched)
+				{
+					Sync();
+				}
 				return m_nBuildPurgeType;
 			}
 		}	
@@ -171,6 +187,10 @@ namespace WelneNex.API
 		{
 			get
 			{				
+				if (!m_bSynched)
+				{
+					Sync();
+				}
 				return m_bDelChanges;
 			}
 		}	

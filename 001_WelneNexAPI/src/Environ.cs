@@ -53,7 +53,11 @@ namespace WelneNex.API
 		{
 			get
 			{
-				
+				if (!m_bSynched)
+				{
+					Sync();
+				}
+
 				// Variable rows share the environment table; rows with a positive bf_eid belong to
 				// this environment's id. The list is queried on every read, never cached.
 				string strFilterClause = "WHERE bf_bid = " + m_nDatabaseID.ToString() + " AND bf_eid > 0";

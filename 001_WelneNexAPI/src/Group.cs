@@ -333,7 +333,10 @@ namespace WelneNex.API
             NameValueCollection results = m_ManagementConsole.ExecuteAPICall(parms);
 
             // We shouldn't have a single user that is id 0.  Special IDs '0' mean an email address.
-            String[] values = results.GetValues("bf_userid");
+            // A group with no rows answers no values at all.
+            String[] values = results.GetValues("bf_userid") ?? new String[0];
+            String[] emails = results.GetValues("bf_email");
+            System.Collections.Generic.List<String> directEmails = new System.Collections.Generic.List<String>();
             // Make sure array size is acurate; account for 0 valued ids   
             int i = 0;
             // First pass sizes the array exactly; for IDs "5", "0", "9" the count is 2 and the
@@ -353,11 +356,12 @@ namespace WelneNex.API
             {
                 if (values[i] != "0")
                     m_userArray[j++] = m_ManagementConsole.GetCachedUser(UInt32.Parse(values[i]));
+                else
+                    directEmails.Add(emails[i]);
             }
             
-            // Email values are taken for every row, so this array has one entry per row, including
-            // rows that belong to users.
-            m_sEmailAddressesArray = results.GetValues("bf_email");
+            // Only the rows of direct email addresses (id 0) give addresses.
+            m_sEmailAddressesArray = directEmails.ToArray();
             
             // Set only after both arrays are filled, so a failed call leaves the group unsynched
             // and the next property read retries.

@@ -1134,7 +1134,8 @@ namespace WelneNex.API
 					string [] thisKeyValues = nvcAPICallArguments.GetValues(keyEnum);
 					string thisKey = nvcAPICallArguments.GetKey(keyEnum);
 
-					foreach (string value in thisKeyValues)
+					// A null value has no entry in the collection; it is sent as an empty one.
+					foreach (string value in thisKeyValues ?? new string[] { "" })
 					{
 						// Every pair, including the first, is prefixed with '&', and each value of
 						// a multi-valued key is sent as its own pair. Keys are never encoded.

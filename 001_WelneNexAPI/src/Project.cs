@@ -737,9 +737,8 @@ namespace WelneNex.API
 
 			if (null == register)
 				throw new ArgumentNullException("register");
-			// This is a reference comparison, so it relies on register.Project coming from the
-			// console's project cache rather than a separate instance with the same ID.
-			if (register.Project != this)
+			// Compared by database ID: a re-read project list holds another object for this project.
+			if (register.Project == null || register.Project.DatabaseID != m_nDatabaseID)
 				throw new ArgumentException(register.Name + " is not in this project");
 
 			NameValueCollection nvcArgs = new NameValueCollection();

@@ -315,6 +315,7 @@ namespace WelneNex.API
 			args.Add("DayOfMonth", dayOfMonth);
 			args.Add("Month", month);
 			args.Add("WeekDay", dayOfWeek);
+			args.Add("Env", customEnviron);
 			// userOwner has no null check here, so a null owner fails at this line after the
 			// earlier arguments are built.
 			args.Add("Owner", userOwner.DatabaseID.ToString());

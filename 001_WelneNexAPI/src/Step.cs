@@ -758,8 +758,7 @@ namespace WelneNex.API {
       bool bNotifyFail = (notifyChangers == NotifyChangers.Fail || notifyChangers == NotifyChangers.Both);
       colParams.Add("pchange", bNotifyPass == true ? "on" : "off");
       colParams.Add("fchange", bNotifyFail == true ? "on" : "off");
-      // This sends the stored inline project ID; the projectInline argument is not used.
-      colParams.Add("CID", m_nProjectIDInline.ToString());
+      colParams.Add("CID", (projectInline == null ? InvalidIDValue : projectInline.DatabaseID).ToString());
       colParams.Add("absolute", absolute == true ? "on" : "off");
       // A null access is replaced by the console default, so Level is always present in the call.
       if(access == null) {

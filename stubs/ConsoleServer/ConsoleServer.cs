@@ -357,9 +357,9 @@ static class ConsoleServer
 			// Schedules
 			case "AddSchedule":
 				RequireProject(N("PID"));
-				Exec("INSERT INTO bf_cron (bf_description, bf_pid, bf_class, bf_eid, bf_server, bf_minute, bf_hour, bf_dom, bf_month, bf_dow, bf_owner, bf_nextrun) " +
-					"VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11)", S("Description"), N("PID"), S("RunClass"), N("EID"), S("Server"),
-					S("Minute"), S("Hour"), S("DayOfMonth"), S("Month"), S("WeekDay"), N("Owner"),
+				Exec("INSERT INTO bf_cron (bf_description, bf_pid, bf_class, bf_eid, bf_server, bf_minute, bf_hour, bf_dom, bf_month, bf_dow, bf_owner, bf_env, bf_nextrun) " +
+					"VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12)", S("Description"), N("PID"), S("RunClass"), N("EID"), S("Server"),
+					S("Minute"), S("Hour"), S("DayOfMonth"), S("Month"), S("WeekDay"), N("Owner"), S("Env"),
 					NextRun(S("Minute"), S("Hour"), S("DayOfMonth"), S("Month"), S("WeekDay")));
 				break;
 			case "DeleteSchedule":

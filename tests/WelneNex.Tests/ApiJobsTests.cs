@@ -274,6 +274,49 @@ namespace WelneNex.Tests
 		}
 
 		[Fact]
+		public void NullArguments_LookupsByName_AndReReadListsKeepEveryValue()
+		{
+			ManagementConsole console = m_Server.Connect();
+			User admin = console.Users.Single(u => u.Login == ConsoleServerFixture.Login);
+			Assert.Equal("", User.Create(console, "No Mail", "nomail", "pw", null, 0, null, "UTC", User.Theme.Default, "", false, false, new Access[0]).EmailAddress);
+
+			Project project = NewProject(console, "R project");
+			Register register = project.AddRegister("last", "1");
+			Step step = project.AddStep("compile", "make", "src");
+			Project inline = NewProject(console, "R inline");
+			project.DeleteRegister(register);
+			Assert.Empty(project.Registers);
+			step.Update(null, null, null, false, null, null, Step.OnFailAction.Halt, null, Step.ThreadableProperty.NotThreadable,
+				null, null, null, inline, false, null, null, false, false, Step.NotifyChangers.Neither, TimeSpan.Zero, 0);
+			step.Sync();
+			Assert.Equal("", step.Command);
+			Assert.Equal("R inline", step.ProjectInline.Name);
+			step.Update("compile", "make", "src", false, null, null, Step.OnFailAction.Halt, null, Step.ThreadableProperty.NotThreadable,
+				null, null, null, null, false, null, null, false, false, Step.NotifyChangers.Neither, TimeSpan.Zero, 0);
+			step.Sync();
+			Assert.Null(step.ProjectInline);
+
+			Server server = Server.Create(console, "R server", "buildhost", null, "linux", "/build", 80, 4, Server.TransferMode.None, null, "", "");
+			Assert.Equal("CONFIG=Release", Schedule.Create(console, "R nightly", project, admin, null, "CONFIG=Release", "0", "3", "*", "*", "*", server, null).CustomEnviron);
+
+			Class.Create(console, "R class", null, 10, Class.BuildKeepType.OnlyPassed, 30, Class.BuildPurgeType.Logs, null);
+			Class byName = new Class(console, "R class");
+			Assert.Equal(new object[] { 10u, Class.BuildKeepType.OnlyPassed, 30u, Class.BuildPurgeType.Logs },
+				new object[] { byName.KeepCount, byName.KeepType, byName.KeepDays, byName.PurgeType });
+
+			Environ.Create(console, "R env", null, null).AddVariable("PATH", "/opt/bin", Variable.Action.PrependExisting, Variable.OnProject.ReadOnly);
+			Assert.Equal("/opt/bin", new Environ(console, "R env").Variables.Single().Value);
+
+			Group team = Group.Create(console, "R team", admin);
+			team.AddDirectEmail("ci@example.com");
+			Assert.Equal(new[] { "ci@example.com" }, team.EmailAddresses);
+			team.DeleteDirectEmail("ci@example.com");
+			team.DeleteMember(admin);
+			Assert.Empty(team.Users);
+			Assert.Empty(team.EmailAddresses);
+		}
+
+		[Fact]
 		public void WrongPasswordThrowsAuthenticationException()
 		{
 			Assert.Throws<AuthenticationException>(() => new ManagementConsole(ConsoleServerFixture.Login, "wrong", null, m_Server.Url));
