@@ -225,6 +225,26 @@ namespace WelneNex.Tests
 		}
 
 		[Fact]
+		public void V5_F5AndTheTimedRefreshReReadTheShownProjectsBuildsFromTheConsole()
+		{
+			WelneNex.API.Project project = NewProject(m_Server.Connect(), "V5 refresh", "compile");
+			using (AddinHost host = new AddinHost(m_Home, WithConsole()))
+			{
+				SelectProject(host, "V5 refresh");
+				Assert.Empty(List(host.Info).Items);
+
+				// Builds fired elsewhere, as another user fires them.
+				project.FireBuild();
+				Raise(List(host.Info), "OnKeyUp", new KeyEventArgs(Keys.F5));
+				Assert.Single(List(host.Info).Items);
+				project.FireBuild();
+				Timer timer = (Timer)typeof(BuildInfo).GetField("timerBuildInfoRefresh", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(host.Info);
+				typeof(Timer).GetMethod("OnTick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(timer, new object[] { EventArgs.Empty });
+				Assert.Equal(2, List(host.Info).Items.Count);
+			}
+		}
+
+		[Fact]
 		public void V6_BuildLogShowsTheBuildsSteps_ExpandingAStepShowsItsLogLines_RefreshReloadsThem()
 		{
 			WelneNex.API.Project project = NewProject(m_Server.Connect(), "V6 project", "compile", "test");

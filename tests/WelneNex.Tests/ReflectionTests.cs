@@ -137,16 +137,22 @@ namespace WelneNex.Tests
 			return form;
 		}
 
-		/// <summary>SetReflection as a user does it: console project and step, a relative path, all files but ReadMe.txt, CONFIG=Release, OK.</summary>
-		void SetReflection(bool active)
+		/// <summary>The Console tab as a user fills it in: active or not, console project and step, a relative path.</summary>
+		void ChooseOnTheConsoleTab(Form form, bool active)
 		{
-			EditProjectReflectorSettingsForm form = OpenSettingsDialog();
 			Find<CheckBox>(form, "checkBoxActive").Checked = active;
 			ComboBox projects = Find<ComboBox>(form, "comboBoxProjects");
 			projects.SelectedItem = projects.Items.Cast<WelneNex.API.Project>().Single(p => p.Name == m_ConsoleProject.Name);
 			ComboBox steps = Find<ComboBox>(form, "comboBoxSteps");
 			steps.SelectedItem = steps.Items.Cast<Step>().Single(s => s.Name == "compile");
 			Find<TextBox>(form, "textBoxRelativePath").Text = "app/src";
+		}
+
+		/// <summary>SetReflection as a user does it: console project and step, a relative path, all files but ReadMe.txt, CONFIG=Release, OK.</summary>
+		void SetReflection(bool active)
+		{
+			EditProjectReflectorSettingsForm form = OpenSettingsDialog();
+			ChooseOnTheConsoleTab(form, active);
 			TabControl tabs = Find<TabControl>(form, "tabControlReflectorSettings");
 			tabs.SelectedTab = Find<TabPage>(form, "tabPageWorkspaceSettings");
 			All(Find<TreeView>(form, "treeViewWorkspaceSettings").Nodes).Single(n => n.Text == "ReadMe.txt").Checked = false;
@@ -165,13 +171,13 @@ namespace WelneNex.Tests
 		}
 
 		/// <summary>The build the console queued last for the project, with the environment, and the zip it keeps for it (entry name to bytes).</summary>
-		Dictionary<string, byte[]> QueuedBuild(int expectedBuilds, string[] reflected)
+		Dictionary<string, byte[]> QueuedBuild(int expectedBuilds, string[] reflected, string environment = "S:CONFIG:Release\n")
 		{
 			Build[] builds = m_ConsoleProject.SyncAllBuilds();
 			Assert.Equal(expectedBuilds, builds.Length);
 			Build build = builds.OrderBy(b => InternalAPIAccess.GetDatabaseID(b)).Last();
 			Assert.Equal(Build.State.Waiting, build.BuildState);
-			Assert.Equal("S:CONFIG:Release\n", typeof(Build).GetProperty("EnvBlock", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(build));
+			Assert.Equal(environment, typeof(Build).GetProperty("EnvBlock", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(build));
 			// The console logs each entry it got for the step, under the relative path, with the zip it keeps.
 			string[] lines = build.StepResults.Single(r => r.Name == "compile").BuildLogDataList
 				.Select(l => l.Message).Where(m => m.StartsWith("reflected ")).ToArray();
@@ -284,6 +290,53 @@ namespace WelneNex.Tests
 			// Another process: the settings come from disk, the console is connected afresh.
 			Assert.Equal("", DevEnvCommand("RunReflection Sample " + m_Solution));
 			AssertZipHolds(s_Reflected, QueuedBuild(2, s_Reflected));
+		}
+
+		[Fact]
+		public void NewSettingsOkdOnTheConsoleTabAloneRunAtOnceWithEveryFile_InTheIdeAndFromTheCommandLine()
+		{
+			EditProjectReflectorSettingsForm form = OpenSettingsDialog();
+			ChooseOnTheConsoleTab(form, true);
+			Assert.Empty(MessageBoxesOf(Find<Button>(form, "buttonOK").PerformClick));
+
+			string[] every = s_Reflected.Concat(new[] { "ReadMe.txt" }).OrderBy(f => f, StringComparer.Ordinal).ToArray();
+			Assert.Empty(MessageBoxesOf(RunSelectedReflection));
+			AssertZipHolds(every, QueuedBuild(1, every, ""));
+			Assert.Equal("", DevEnvCommand("RunReflection Sample " + m_Solution));
+			AssertZipHolds(every, QueuedBuild(2, every, ""));
+		}
+
+		[Fact]
+		public void OkWithNoFileCheckedWarnsAndLeavesTheModalDialogOpenOnTheWorkspaceTab()
+		{
+			EditProjectReflectorSettingsForm form = new EditProjectReflectorSettingsForm(VisStudioUtils.GetSelectedProject(m_Host.Dte, true), false);
+			DialogResult result = DialogResult.None;
+			string[] warnings = null;
+			string tabAfterOk = null;
+			using (Timer later = new Timer())
+			{
+				// A while after OK, what the dialog shows is read and Cancel pressed, if the dialog is still open.
+				later.Interval = 500;
+				later.Tick += delegate
+				{
+					later.Stop();
+					tabAfterOk = Find<TabControl>(form, "tabControlReflectorSettings").SelectedTab.Name;
+					Find<Button>(form, "buttonCancel").PerformClick();
+				};
+				WithDialog(f => f == form, dialog =>
+				{
+					Until(() => Loaded(form));
+					ChooseOnTheConsoleTab(form, true);
+					foreach (TreeNode file in All(Find<TreeView>(form, "treeViewWorkspaceSettings").Nodes).Where(n => n.Tag is string).ToArray())
+						file.Checked = false;
+					warnings = MessageBoxesOf(Find<Button>(form, "buttonOK").PerformClick);
+					later.Start();
+				}, () => result = form.ShowDialog());
+			}
+			Assert.Equal(new[] { Settings.ResourceManager.GetString("NoFilesSelectedTitle") }, warnings);
+			Assert.Equal(DialogResult.Cancel, result);
+			Assert.Equal("tabPageWorkspaceSettings", tabAfterOk);
+			form.Dispose();
 		}
 
 		[Fact]

@@ -343,6 +343,10 @@ namespace WelneNex.Plugins.VSNET
 				if (e.KeyCode == Keys.F5)
 				{
 					e.Handled = true;
+					// The shown project's builds are read again from the console, as a forced
+					// LoadProjectInfo reads them.
+					if (m_CurrentProject != null)
+						m_CurrentProject.SyncAllBuilds();
 					this.UpdateShownBuildsList();
 					// Unlike the other call sites, this does not check BuildLog for null; a
 					// missing log ends up in the catch below and is only logged.

@@ -594,7 +594,10 @@ namespace WelneNex.Plugins.VSNET
 		{
 			try
 			{
-				// Runs every BuildRefreshMinutes while the timer is enabled.
+				// Runs every BuildRefreshMinutes while the timer is enabled; the builds are read
+				// again from the console first.
+				if (m_CurrentProject != null)
+					m_CurrentProject.SyncAllBuilds();
 				UpdateShownBuildsList();
 				BFConnect.StaticConnect.BuildLog.RefreshBuildData();
 			}

@@ -1043,7 +1043,7 @@ namespace WelneNex.Plugins.VSNET
       this.buttonOK.AccessibleName = resources.GetString("buttonOK.AccessibleName");
       this.buttonOK.Anchor = ((System.Windows.Forms.AnchorStyles)(resources.GetObject("buttonOK.Anchor")));
       this.buttonOK.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("buttonOK.BackgroundImage")));
-      this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+      this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.None;
       this.buttonOK.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("buttonOK.Dock")));
       this.buttonOK.Enabled = ((bool)(resources.GetObject("buttonOK.Enabled")));
       this.buttonOK.FlatStyle = ((System.Windows.Forms.FlatStyle)(resources.GetObject("buttonOK.FlatStyle")));
@@ -1406,6 +1406,8 @@ namespace WelneNex.Plugins.VSNET
 
       SaveSettings();
 
+      // Set here, not by the button, so that the warning above leaves the dialog open.
+      DialogResult = DialogResult.OK;
       Close();
     }
 
@@ -1440,8 +1442,8 @@ namespace WelneNex.Plugins.VSNET
       }
 
       // m_AllFilesList fills as the tree is built. It replaces the stored list only if the
-      // workspace or environment tab was shown.
-      if ( m_bWorkspaceTabShown || m_bEnvironmentTabShown )
+      // workspace or environment tab was shown, or the settings are new (every file checked).
+      if ( m_bWorkspaceTabShown || m_bEnvironmentTabShown || m_bNewProjectSettingsCreated )
       {
         // only update project files when all data is known
         m_ProjectReflectorSettings.ReflectorFileData.DictionaryAllFiles = this.m_AllFilesList;
