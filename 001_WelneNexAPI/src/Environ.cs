@@ -80,6 +80,10 @@ namespace WelneNex.API
 		{
 			get 
 			{				
+				if (!m_bSynched)
+				{
+					Sync();
+				}
 				return m_nDatabaseID;
 			}
 		}

@@ -626,10 +626,10 @@ namespace WelneNex.API
 			m_uriConsole = uriBuilder.Uri;
 
 			// Login must happen before the user lookup, because fetching Users itself needs a
-			// session token. A login missing from Users makes thisUser null.
+			// session token. A login missing from Users makes thisUser null, and it has no accesses.
 			Authenticate();
 			User thisUser = GetCachedUser( m_sLogin );
-			Access[] thisUsersAccesses = thisUser.AllowedAccessIDs;
+			Access[] thisUsersAccesses = ( thisUser == null ) ? new Access[0] : thisUser.AllowedAccessIDs;
 			// The user's first allowed access becomes the default. With none, the previous default
 			// is left unchanged.
 			if( thisUsersAccesses.Length > 0 )

@@ -224,6 +224,7 @@ namespace WelneNex.Tests
 			Assert.Equal("/opt/bin", variable.Value);
 			Assert.Equal(Variable.Action.PrependExisting, variable.VariableAction);
 			Assert.Equal(Variable.OnProject.ReadOnly, environ.Variables.Single().VariableOnProject);
+			Assert.Equal("/opt/bin", Environ.Create(console, "A9 copy", null, new Environ(console, "A9 env")).Variables.Single().Value);
 
 			environ.Delete();
 			Assert.DoesNotContain(console.SyncEnvironList(), e => e.Name == "A9 env");
