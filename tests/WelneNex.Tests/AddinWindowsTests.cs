@@ -100,11 +100,15 @@ namespace WelneNex.Tests
 				Assert.Same(node, Node(tree.Nodes, "Renamed"));
 				Node(node.Nodes, "V3 first");
 
-				// Refresh loads on a worker thread and adds the nodes through Invoke.
+				// Refresh reads the console on the UI thread; a library shows with the library icon, as at load.
 				NewProject(console, "V3 second");
+				WelneNex.API.Project.Create(console, "V3 library", null, "%b%", null, false, null, null, null, null, null, null,
+					Class.Create(console, "V3 library class", null, 0, Class.BuildKeepType.AnyBuild, 0, Class.BuildPurgeType.Everything, null), 1, false);
 				RightClick(explorer, node);
 				ClickMenu(explorer, "menuItemRefreshData");
-				Until(() => node.Nodes.Cast<TreeNode>().Any(n => n.Text == "V3 second") && host.Dte.StatusBar.Text == "");
+				Node(node.Nodes, "V3 second");
+				Assert.Equal(6, Node(node.Nodes, "V3 library").ImageIndex);
+				Assert.Equal("", host.Dte.StatusBar.Text);
 			}
 
 			using (AddinHost host = new AddinHost(m_Home))
@@ -258,6 +262,8 @@ namespace WelneNex.Tests
 				Node(log.Nodes, "test");
 
 				compile.Expand();
+				compile.Collapse();
+				compile.Expand();
 				TreeNode details = Assert.Single(compile.Nodes.Cast<TreeNode>());
 				Assert.Equal(new[] { "FireBuild by admin: step compile queued to run 'make compile' in src" },
 					details.Nodes.Cast<TreeNode>().Select(n => n.Text));
@@ -301,6 +307,24 @@ namespace WelneNex.Tests
 				Assert.Equal(5u, Settings.StaticSettings.BuildRefreshMinutes);
 				Assert.True(timer.Enabled);
 				Assert.Equal(5 * 60000, timer.Interval);
+
+				// 0 minutes stops the timer; an empty box keeps the minutes, and the rest is saved.
+				WithDialog(f => f.Text == "Options", dialog =>
+				{
+					Fill(dialog, "textBoxMinutes", "0");
+					Press(dialog, "OK");
+				}, () => host.ClickMainMenu("&Tools", "&Options..."));
+				Assert.False(timer.Enabled);
+				WithDialog(f => f.Text == "Options", dialog =>
+				{
+					Fill(dialog, "textBoxMinutes", "");
+					Find<CheckBox>(dialog, "checkBoxShowBuildLog").Checked = false;
+					Press(dialog, "OK");
+				}, () => host.ClickMainMenu("&Tools", "&Options..."));
+				saved = new Settings();
+				saved.ReadFromDisk();
+				Assert.Equal(0u, saved.BuildRefreshMinutes);
+				Assert.False(saved.ShowBuildLogWindow);
 			}
 		}
 	}

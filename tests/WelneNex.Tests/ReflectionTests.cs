@@ -379,6 +379,30 @@ namespace WelneNex.Tests
 		}
 
 		[Fact]
+		public void AFileInTwoProjectsAVariableAddedAgainAndAProjectFileGoneStillLoadTheDialog()
+		{
+			SetReflection(true);
+			Edit(Path.Combine(m_ProjectDir, "Sample.csproj"), "  <ItemGroup>\n    <None", "  <ItemGroup>\n    <Compile Include=\"..\\Lib\\Text.cs\" />\n  </ItemGroup>\n  <ItemGroup>\n    <None");
+			OpenSolution();
+
+			EditProjectReflectorSettingsForm form = OpenSettingsDialog();
+			Assert.Equal(2, All(Find<TreeView>(form, "treeViewWorkspaceSettings").Nodes).Count(n => n.Text == "Text.cs"));
+			ListView environment = Find<ListView>(form, "listViewEnvironment");
+			Find<TabControl>(form, "tabControlReflectorSettings").SelectedTab = Find<TabPage>(form, "tabPageEnvironment");
+			Find<TextBox>(form, "textBoxEnvironmentName").Text = "CONFIG";
+			Find<TextBox>(form, "textBoxEnvironmentValue").Text = "Debug";
+			Find<Button>(form, "buttonAddEnvironment").PerformClick();
+			Assert.Equal(new[] { "CONFIG", "Debug" }, environment.Items.Cast<ListViewItem>().Single().SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
+			Find<Button>(form, "buttonCancel").PerformClick();
+
+			File.Delete(Path.Combine(m_ProjectDir, "Sample.csproj"));
+			form = OpenSettingsDialog();
+			Assert.Equal("Sample.sln", Find<TreeView>(form, "treeViewWorkspaceSettings").Nodes.Cast<TreeNode>().Single().Text);
+			Assert.Equal("CONFIG", Find<ListView>(form, "listViewEnvironment").Items.Cast<ListViewItem>().Single().Text);
+			Find<Button>(form, "buttonCancel").PerformClick();
+		}
+
+		[Fact]
 		public void SettingsOfAProjectWithoutAGuidNoLongerMatchOnceItsUniqueNameChanges()
 		{
 			Edit(Path.Combine(m_ProjectDir, "Sample.csproj"), "<ProjectGuid>{6F1C2E3A-4B5D-4E6F-9A7B-8C9D0E1F2A3B}</ProjectGuid>", "");

@@ -41,8 +41,15 @@ namespace WelneNex.Utils
 		~SerializableClass()
 		{
 			// Finalizer saves any pending changes, so a dirty instance is written when it is
-			// collected even if nobody called WriteToDisk.
-			WriteToDisk();
+			// collected even if nobody called WriteToDisk. Nothing may escape a finalizer: the
+			// logger a failed save writes to may itself be finalized already.
+			try
+			{
+				WriteToDisk();
+			}
+			catch( Exception )
+			{
+			}
 		}
 		private void serializer_UnknownNode(object sender, XmlNodeEventArgs e)
 		{
@@ -94,6 +101,7 @@ namespace WelneNex.Utils
 				{
 					if( m_GenericLogger != null )
 						m_GenericLogger.WriteString( GenericLogger.LogSeverity.Error, "type mismatch!" );
+					inputFile.Close();
 					return;
 				}
 				SerializableClass thisInstance = deserializedObject as SerializableClass;
@@ -103,11 +111,13 @@ namespace WelneNex.Utils
 				inputFile.Close();
 
 				// Only non-public instance fields are copied into this object, so the deserialized
-				// values replace the defaults set by the constructor.
+				// values replace the defaults set by the constructor. This class's own fields (path,
+				// logger, dirty flag) are not read from the file and stay as they are.
 				FieldInfo[] fields = thisType.GetFields( BindingFlags.NonPublic | BindingFlags.Instance);
 				foreach( FieldInfo field in fields )
 				{
-					field.SetValue( this, field.GetValue( deserializedObject ) );
+					if( field.DeclaringType != typeof( SerializableClass ) )
+						field.SetValue( this, field.GetValue( deserializedObject ) );
 				}
 				//This function won't clear the flag... so do it now
 				m_bClassDataDirty = false;

@@ -621,7 +621,7 @@ namespace WelneNex.Plugins.VSNET
 		
 							foreach (string arg in commandArgs)
 							{
-								string argMessage = string.Format("{0} Argument: {1}\r\n", RUN_SELECTED_REFLECTION_COMMAND_FULLNAME, arg);
+								string argMessage = string.Format("{0} Argument: {1}\r\n", SET_REFLECTION_COMMAND_FULLNAME, arg);
 		
 								if (this.m_bCommandLineInvocation == true)
 									System.Console.Out.WriteLine(argMessage);

@@ -610,11 +610,12 @@ namespace WelneNex.Plugins.VSNET
 		internal void UpdateTimer()
 		{
 			// Settings hold minutes and the timer takes milliseconds: 5 minutes gives 60000 * 5 =
-			// 300000.
-			timerBuildInfoRefresh.Interval			= 60000 * (int)Settings.StaticSettings.BuildRefreshMinutes;
-			// The timer runs only when refresh is enabled in the settings and the interval is
+			// 300000. The timer takes no interval below 1, so 0 minutes keeps the old one.
+			if (Settings.StaticSettings.BuildRefreshMinutes > 0)
+				timerBuildInfoRefresh.Interval			= 60000 * (int)Settings.StaticSettings.BuildRefreshMinutes;
+			// The timer runs only when refresh is enabled in the settings and the minutes are
 			// positive.
-			timerBuildInfoRefresh.Enabled			= Settings.StaticSettings.BuildRefreshEnabled && timerBuildInfoRefresh.Interval > 0;
+			timerBuildInfoRefresh.Enabled			= Settings.StaticSettings.BuildRefreshEnabled && Settings.StaticSettings.BuildRefreshMinutes > 0;
 		}
 
 

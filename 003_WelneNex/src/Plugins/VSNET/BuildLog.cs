@@ -377,8 +377,8 @@ public class BuildLog : System.Windows.Forms.UserControl
                 return;
 
             // If we've already expanded this node once, then DON'T
-            // add any more child nodes
-            if (e.Node.Nodes.Count > 1)
+            // add any more child nodes: the step holds more than the Details node, or Details is filled
+            if (e.Node.Nodes.Count > 1 || (e.Node.Nodes.Count == 1 && e.Node.Nodes[0].Nodes.Count > 0))
                 return;
 
             // We refactor how the log messages are placed, this creates a master build message

@@ -552,12 +552,16 @@ namespace WelneNex.Plugins.VSNET
 				{
 					int NormalImageIndex		= ICON_Project_Selected;
 					int SelectedImageIndex	= ICON_Project_UnSelected;
-					//if this is a library, skip it
+					//if this is a library, skip it if using old version server
 					if (project.IsLibrary)
 					{
-						// Refresh leaves out every library, whatever the scheme version, so a
-						// refreshed console lists projects only.
-						continue;
+						// As at load: left out on Scheme37 or Scheme50, shown with the library icons
+						// on newer schemes.
+						if( project.ManagementConsole.SchemeVersion == WelneNex.API.ManagementConsole.DatabaseSchemeVersion.Scheme37 || project.ManagementConsole.SchemeVersion == WelneNex.API.ManagementConsole.DatabaseSchemeVersion.Scheme50) {
+							continue;
+						}
+						NormalImageIndex		= ICON_Library_Selected;
+						SelectedImageIndex	= ICON_Library_UnSelected;
 					}
 
 					TreeNode	projectNode			= new TreeNode(
@@ -688,10 +692,9 @@ namespace WelneNex.Plugins.VSNET
 		{
 			try
 			{
-				//Because this is a time consuming call, do it on its own thread
-				ThreadStart threadStart = new ThreadStart(RefreshSelectedConsoleData);
-				System.Threading.Thread consoleDataRefreshThread = new System.Threading.Thread(threadStart);
-				consoleDataRefreshThread.Start();
+				// Run on the UI thread, as F5 does: the refresh rewrites the console's nodes and reads
+				// the node last right-clicked.
+				RefreshSelectedConsoleData();
 			}
 			catch(Exception exp)
 			{
@@ -796,6 +799,7 @@ namespace WelneNex.Plugins.VSNET
 				{
 					// F5 is marked handled even when the node is not a console.
 					e.Handled = true;
+					m_CurrentlySelectedNode = treeViewProjects.SelectedNode;
 					if(m_CurrentlySelectedNode.Tag is ManagementConsoleSettings)
 					{
 						treeViewProjects.BeginUpdate();

@@ -268,10 +268,10 @@ namespace WelneNex.Plugins.VSNET
           treeViewWorkspaceSettings.Nodes, m_VSProject.FileName, m_VSProject.Name, false,
           m_VSProject, true );
 
-        AddProjectToWorkspace( topWorkspaceNode.Nodes, m_VSProject );
-
         if ( topWorkspaceNode != null )
         {
+          AddProjectToWorkspace( topWorkspaceNode.Nodes, m_VSProject );
+
           // expand the treenode, since the entire file list will be listed
           topWorkspaceNode.Expand();
         }
@@ -289,7 +289,7 @@ namespace WelneNex.Plugins.VSNET
         // For new settings, checking the project node selects every file. m_bLeafNodeUpdating lets
         // CheckAllChildNodes run despite the Unknown action. Because the tree is now initialized,
         // each file lands in DictionaryCheckedItems.
-        if ( m_bNewProjectSettingsCreated )
+        if ( m_bNewProjectSettingsCreated && topWorkspaceNode != null )
         {
           m_bLeafNodeUpdating = true;
           topWorkspaceNode.Checked = true;
@@ -537,7 +537,7 @@ namespace WelneNex.Plugins.VSNET
         {
           // check files relative to the project directory
           string relativePath = WelneNex.Utils.RelativePath.GetRelativePath( sFileName, m_sProjectDirectory );
-          m_AllFilesList.Add( relativePath, null );
+          m_AllFilesList[ relativePath ] = null;
           currentTag = relativePath;
         }
 
@@ -1500,7 +1500,7 @@ namespace WelneNex.Plugins.VSNET
           string relativeChildFile = (string) e.Node.Tag;
           if ( e.Node.Checked )
           {
-            m_ReflectorFileData.DictionaryCheckedItems.Add( relativeChildFile, null );
+            m_ReflectorFileData.DictionaryCheckedItems[ relativeChildFile ] = null;
           }
           else
           {
@@ -1807,9 +1807,19 @@ namespace WelneNex.Plugins.VSNET
       saVariables[0] = variableName;
       saVariables[1] = variableValue;
 
+      // A name already listed takes the new value: its old row goes.
+      foreach ( ListViewItem item in listViewEnvironment.Items )
+      {
+        if ( string.Compare( item.Text, variableName, true ) == 0 )
+        {
+          listViewEnvironment.Items.Remove( item );
+          break;
+        }
+      }
+
       ListViewItem newItem = new ListViewItem( saVariables );
       listViewEnvironment.Items.Add( newItem );
-      m_ReflectorFileData.DictionaryEnvironment.Add( variableName, variableValue );
+      m_ReflectorFileData.DictionaryEnvironment[ variableName ] = variableValue;
 
       textBoxEnvironmentName.Clear();
       textBoxEnvironmentValue.Clear();

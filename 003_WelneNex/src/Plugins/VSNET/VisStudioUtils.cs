@@ -44,9 +44,9 @@ namespace WelneNex.Plugins.VSNET
 
 			System.Guid guid = System.Guid.Empty;
 
-			using (StreamReader sr = new StreamReader(projectFileName))
+			try 
 			{
-				try 
+				using (StreamReader sr = new StreamReader(projectFileName))
 				{
 					XmlTextReader reader = new XmlTextReader(sr);
 					// No resolver, so DTDs and external entities in the project file are never
@@ -95,12 +95,12 @@ namespace WelneNex.Plugins.VSNET
 						guid = new System.Guid(guidString);
 					}
 				}
-				catch (Exception e)
-				{
-					// Errors are logged rather than rethrown, so callers can only detect failure
-					// by comparing against Guid.Empty.
-					BFConnect.Logger.WriteString( Utils.GenericLogger.LogSeverity.Error , "{0}\r\n{1}", e.Message, e.StackTrace );
-				}
+			}
+			catch (Exception e)
+			{
+				// Errors are logged rather than rethrown, so callers can only detect failure
+				// by comparing against Guid.Empty.
+				BFConnect.Logger.WriteString( Utils.GenericLogger.LogSeverity.Error , "{0}\r\n{1}", e.Message, e.StackTrace );
 			}
 
 			return guid;
@@ -230,8 +230,7 @@ namespace WelneNex.Plugins.VSNET
                 //add project name to collection
                 Project childProject = queueForTraversial.Dequeue() as Project;
 
-                // Marked visited when dequeued, not when enqueued, so a project reachable by two
-                // paths can be queued twice and listed twice before the check catches it.
+                // Marked visited when dequeued; a project already queued is not queued again.
                 projectQueueForTraversial.Add(childProject);
 
                 String projectFileName = WelneNex.Utils.RelativePath.GetRelativePath(childProject.FullName, projectDirName);
@@ -271,7 +270,7 @@ namespace WelneNex.Plugins.VSNET
 				{
 					// Dependencies outside this project's folder still appear, as paths relative
 					// to it.
-					if (!projectQueueForTraversial.Contains(child))
+					if (!projectQueueForTraversial.Contains(child) && !queueForTraversial.Contains(child))
 						queueForTraversial.Enqueue(child);
 				}
 			}

@@ -190,11 +190,11 @@ namespace WelneNex.Plugins.VSNET
             {
                 // Save any settings
                 Settings.StaticSettings.BuildRefreshEnabled = checkBoxTurnOnRefresh.Checked;
-                // An empty box or a value above uint.MaxValue makes uint.Parse throw. The catch
-                // below then logs it, and the window settings, the write to disk, the timer update
-                // and the window display are all skipped. BuildRefreshEnabled has already been
-                // assigned by this point.
-                Settings.StaticSettings.BuildRefreshMinutes = uint.Parse(textBoxMinutes.Text);
+                // An empty box or a value that is no uint (above uint.MaxValue, say) keeps the
+                // minutes saved before; the other settings are saved all the same.
+                uint nMinutes;
+                if (uint.TryParse(textBoxMinutes.Text, out nMinutes))
+                    Settings.StaticSettings.BuildRefreshMinutes = nMinutes;
 
                 Settings.StaticSettings.ShowConsoleExplorerWindow = checkBoxShowConsoleExplorer.Checked;
                 Settings.StaticSettings.ShowBuildInfoWindow = checkBoxShowBuildInfo.Checked;
