@@ -126,6 +126,27 @@ namespace WelneNex.Tests
 		}
 
 		[Fact]
+		public void V3_AnErrorOnOkIsShownAndTheConsoleDialogStaysOpenWithNothingSaved()
+		{
+			// A console with no address, as a hand-edited Settings.xml leaves it: OK's duplicate check fails on it.
+			NewProject(m_Server.Connect(), "V3 shown");
+			using (AddinHost host = new AddinHost(m_Home, settings => { AddLocalConsole(settings, m_Server.Url); AddLocalConsole(settings, null); }))
+			{
+				bool open = false;
+				WithDialog(f => f is EditConsolePropertiesForm, dialog =>
+				{
+					Fill(dialog, "m_textBoxConsoleName", "Other");
+					Fill(dialog, "m_textBoxConsoleURL", "http://127.0.0.1:1/other");
+					Assert.Single(ReflectionTests.MessageBoxesOf(() => Press(dialog, "m_buttonOK")));
+					open = dialog.Visible;
+					Press(dialog, "m_buttonCancel");
+				}, () => ClickMenu(host.Explorer, "menuItemNewConsole"));
+				Assert.True(open);
+				Assert.Equal(2, Settings.StaticSettings.ManagementConsoleList.Length);
+			}
+		}
+
+		[Fact]
 		public void V3_AWrongPasswordOrAConsoleThatDoesNotAnswerGetsAConsoleNodeThatTellsWhy()
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);

@@ -94,7 +94,7 @@ namespace WelneNex.Tests
 		/// Runs the action; each message box it opens is answered, the first with OK if so asked, the others
 		/// Cancel (by closing them), and its title kept. A settings dialog OK opens for review is OK'd.
 		/// </summary>
-		static string[] MessageBoxesOf(Action action, bool answerOk = false)
+		internal static string[] MessageBoxesOf(Action action, bool answerOk = false)
 		{
 			List<string> titles = new List<string>();
 			using (Timer timer = new Timer())

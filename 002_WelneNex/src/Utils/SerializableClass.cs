@@ -38,7 +38,7 @@ public partial class SerializableClass {
 		FileStream fs = null;
 		try {
 			string directory = Path.GetDirectoryName(m_sClassInstancePath);
-			if(Directory.Exists(directory) == false) {
+			if(directory != string.Empty && Directory.Exists(directory) == false) {
 				Directory.CreateDirectory(directory);
 			}
 			fs = new FileStream(sTempFileName, FileMode.Create);

@@ -105,7 +105,7 @@ namespace WelneNex.Plugins.VSNET
 						{
 							// Declining restores both boxes to their original values and keeps the
 							// dialog open, with nothing saved.
-							m_textBoxConsoleURL.Text = m_OriginalConsoleURI.ToString();
+							m_textBoxConsoleURL.Text = m_OriginalConsoleURI == null ? "" : m_OriginalConsoleURI.ToString();
 							m_textBoxUserName.Text = m_OriginalConsoleLogin;
 							return;
 						}
@@ -128,8 +128,10 @@ namespace WelneNex.Plugins.VSNET
 			}
 			catch (Exception exception)
 			{
-				// Any other unusual exception
+				// Any other unusual exception: shown, and the dialog stays open with nothing saved.
 				Debug.Assert(false, exception.ToString());
+				MessageBox.Show(exception.ToString());
+				return;
 			}
 			this.DialogResult = DialogResult.OK;
 			this.Close();

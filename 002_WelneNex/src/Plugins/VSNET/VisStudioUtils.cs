@@ -21,7 +21,7 @@ namespace WelneNex.Plugins.VSNET {
 
 		/// Returns the Solution Explorer window as a UIHierarchyItem.
 		private UIHierarchyItem GetActiveUIHierarchyProjectItem(EnvDTE._DTE applicationObject) {
-			UIHierarchyItem UIHI = (UIHierarchyItem)(applicationObject.Windows.Item(EnvDTE.Constants.vsWindowKindSolutionExplorer));
+			UIHierarchyItem UIHI = ((UIHierarchy)applicationObject.Windows.Item(EnvDTE.Constants.vsWindowKindSolutionExplorer).Object).UIHierarchyItems.Item(1);
 			return UIHI;
 		}
 
@@ -31,16 +31,16 @@ namespace WelneNex.Plugins.VSNET {
 		///  need to be the active window when using this.
 		/// </summary>
 		public void GetUIHierarchyItem(UIHierarchyItem UIHitem, ref EnvDTE.vsCommandStatus statusOption) {
-			// If there are no UIHierarchyItems in the Items collection 
-			// then return.  This is the "end" condition for the recursion 
-			if(UIHitem.UIHierarchyItems.Count == 0)
-				return;
 			// If this item is selected and matches, mark the command unsupported.
 			if(UIHitem.IsSelected == true) {
 				if(UIHitem.Name == "something bad") {
 					statusOption = EnvDTE.vsCommandStatus.vsCommandStatusUnsupported;
 				}
 			}
+			// If there are no UIHierarchyItems in the Items collection 
+			// then return.  This is the "end" condition for the recursion 
+			if(UIHitem.UIHierarchyItems.Count == 0)
+				return;
 			// For each of the UIHierarchyItems in this collection of UIHierarchyItems
 			// recursively call this function until the full hierarchy has been traversed.
 

@@ -363,9 +363,9 @@ namespace WelneNex.Plugins.VSNET
 				string temp			= m.Groups[1].Value;
 				// Group 1 is never empty, since every alternative matches at least one character,
 				// so indexing temp[0] is within range. A quoted token is at least two characters
-				// long, and stripping its first and last character leaves the inner text, which is
-				// empty for '' or "".
-				if(temp[0] == '\'' || temp[0] == '"')
+				// long and ends with the quote it starts with; stripping its first and last character
+				// leaves the inner text, which is empty for '' or "". A stray quote stays as typed.
+				if(temp.Length > 1 && (temp[0] == '\'' || temp[0] == '"') && temp[temp.Length - 1] == temp[0])
 					temp			= temp.Substring(1, temp.Length - 2);
 				args.Add(temp);
 			}
