@@ -94,10 +94,16 @@ namespace HelpRegistration
       h2reg.StartInfo.Arguments = arguments;
       h2reg.StartInfo.CreateNoWindow = true;
       h2reg.StartInfo.WorkingDirectory = m_InstallDir;
-      // Start and WaitForExit only wait for the tool to end. Its exit code is never read, so a
-      // failed registration still counts as success.
+      // Start and WaitForExit wait for the tool to end; a non-zero exit code is a failed
+      // registration, and the process handle is released either way.
       h2reg.Start();
       h2reg.WaitForExit();
+      int exitCode = h2reg.ExitCode;
+      h2reg.Close();
+      if (exitCode != 0)
+      {
+        throw new InstallException(h2 + " exited with code " + exitCode);
+      }
     }
 
     public override void Install(System.Collections.IDictionary mySavedState)
