@@ -1,4 +1,4 @@
-// Stand-in for the build-management console's api.php, the server that 001_WelneNexAPI talks to.
+// Stand-in for the build-management console's api.php, the server that WelneNex.API talks to.
 // It answers the protocol in shared/reference/server-protocol.md over HttpListener on 127.0.0.1,
 // keeps its rows in SQLite (schema.sql) and runs no builds: FireBuild and Reflectar only queue them.
 // Start: mono ConsoleServer.exe --port 8090 --db console.db --login admin --password secret

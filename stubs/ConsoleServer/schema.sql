@@ -1,5 +1,5 @@
 -- Stand-in for the build-management console's database: the bf_* tables with the columns that
--- 001_WelneNexAPI reads (see shared/reference/server-protocol.md). Booleans are 0/1 integers.
+-- WelneNex.API reads (see shared/reference/server-protocol.md). Booleans are 0/1 integers.
 CREATE TABLE bf_levels (bf_level INTEGER PRIMARY KEY AUTOINCREMENT, bf_name TEXT DEFAULT '', bf_def INTEGER DEFAULT 0, bf_dn TEXT DEFAULT '');
 CREATE TABLE bf_users (bf_userid INTEGER PRIMARY KEY AUTOINCREMENT, bf_login TEXT DEFAULT '', bf_email TEXT DEFAULT '', bf_name TEXT DEFAULT '',
   bf_maxbuilds INTEGER DEFAULT 0, bf_tzone TEXT DEFAULT '', bf_level INTEGER DEFAULT 0, bf_pexpire INTEGER DEFAULT 0, bf_pwexpired INTEGER DEFAULT 0,
