@@ -481,8 +481,7 @@ namespace WelneNex.API {
 		internal static long ConvertUnixTimeToFileTime(uint unixTime) {
 			// 116444736000000000 is the number of 100 ns ticks between 1601 and 1970. The
 			// multiplication is done in long, so no Unix time overflows.
-			long fileTime = (long)unixTime * 10000000 + 116444736000000000L;
-			return fileTime;
+			return unixTime * TimeSpan.TicksPerSecond + 116444736000000000L;
 		}
 
 		/// <summary>

@@ -267,12 +267,10 @@ namespace WelneNex.API
 
 			nvc.Add("MaxBuilds", keepCount.ToString());
 
-			string dummy = BuildKeepTypeToString(buildKeepType);
-			nvc.Add("PurgeRule", dummy);
+			nvc.Add("PurgeRule", BuildKeepTypeToString(buildKeepType));
 			nvc.Add("PurgeDays", keepDays.ToString());
 
-			dummy = BuildPurgeTypeToString(buildPurgeType);
-			nvc.Add("Precious", dummy);
+			nvc.Add("Precious", BuildPurgeTypeToString(buildPurgeType));
 
 			// Without a purge chain project, the invalid id value is sent.
 			uint id = (purgeChain == null? InvalidIDValue : purgeChain.DatabaseID);

@@ -174,8 +174,6 @@ namespace WelneNex.API
 
             if (name == null)
                 throw new ArgumentNullException("name");
-            StringReader stream = new StringReader(xmlContent.ToString());
-            new XmlTextReader(stream);
             NameValueCollection parms = new NameValueCollection();
             parms.Add("Command", "EditInterface");
             parms.Add("Name", name);

@@ -314,14 +314,14 @@ namespace WelneNex.API
 				NameValueCollection nvcHostResponse = ExecuteAPICall( queryParams );
 				// Group names come from distinct bf_name values; an empty result gives an empty
 				// array, not null.
-				int m_nGroupCount = 0;
+				int nGroupCount = 0;
 				string [] groupNames = nvcHostResponse.GetValues( "bf_name" );
 				if( groupNames != null )
 				{
-					m_nGroupCount = groupNames.Length;
+					nGroupCount = groupNames.Length;
 				}
 
-				m_GroupList = new Group[ m_nGroupCount ];
+				m_GroupList = new Group[ nGroupCount ];
 				for( int i = 0; i < m_GroupList.Length; ++i )
 				{
 					m_GroupList[i] = new Group( this, groupNames[i] );
@@ -904,15 +904,15 @@ namespace WelneNex.API
 				}
 			}
 
-			for( int currentObject = 0 ; currentObject < returnedObjects.Length ; ++currentObject )
+			for( int objectIndex = 0 ; objectIndex < returnedObjects.Length ; ++objectIndex )
 			{
-				returnedObjects[ currentObject ] = (WelneNexObject)constructorInfo.Invoke( new object[] {} );
-				returnedObjects[ currentObject ].ManagementConsole					 = this;
-				returnedObjects[ currentObject ].Synched							 = true;
+				returnedObjects[ objectIndex ] = (WelneNexObject)constructorInfo.Invoke( new object[] {} );
+				returnedObjects[ objectIndex ].ManagementConsole					 = this;
+				returnedObjects[ objectIndex ].Synched							 = true;
 			}
 
-			FieldInfo parseFields = currentClassType.GetField( "classMemberToDBName", BindingFlags.DeclaredOnly | BindingFlags.NonPublic | BindingFlags.Static );
-			NameValueCollection classMemberNames = parseFields.GetValue( this ) as NameValueCollection;
+			FieldInfo classMemberToDBNameField = currentClassType.GetField( "classMemberToDBName", BindingFlags.DeclaredOnly | BindingFlags.NonPublic | BindingFlags.Static );
+			NameValueCollection classMemberNames = classMemberToDBNameField.GetValue( this ) as NameValueCollection;
 			foreach( string currentMemberName in classMemberNames )
 			{
 				FieldInfo currentFieldInfo = currentClassType.GetField( currentMemberName, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.NonPublic );
@@ -921,32 +921,32 @@ namespace WelneNex.API
 					// are filled. Untagged or other-scheme fields keep their constructor values.
 					if( ValidField( currentFieldInfo ) )
 					{
-						string parsedMemberName = classMemberNames.Get( currentMemberName );
-						string[] parsedParseValues = nvcHostResponse.GetValues( parsedMemberName );
-						if( ( parsedParseValues == null ) || ( parsedParseValues.Length != listSize ) )
+						string columnName = classMemberNames.Get( currentMemberName );
+						string[] columnValues = nvcHostResponse.GetValues( columnName );
+						if( ( columnValues == null ) || ( columnValues.Length != listSize ) )
 						{
-							throw( new SyncException( s_ResourceManager.GetString( "ServerIgnoredField" ) + parsedMemberName ) );
+							throw( new SyncException( s_ResourceManager.GetString( "ServerIgnoredField" ) + columnName ) );
 						}
-						for( int record = 0 ; record < parsedParseValues.Length ; ++record )
+						for( int record = 0 ; record < columnValues.Length ; ++record )
 						{
 							switch( currentFieldInfo.FieldType.ToString() )
 							{
 								case( "System.UInt32" ):
 									uint currentUInt;
-									currentUInt = UInt32.Parse( parsedParseValues[ record ] );
+									currentUInt = UInt32.Parse( columnValues[ record ] );
 									currentFieldInfo.SetValue( returnedObjects[ record ], currentUInt );
 									break;
 								case( "System.Int32" ):
-									int currentInt = int.Parse( parsedParseValues[ record ] );
+									int currentInt = int.Parse( columnValues[ record ] );
 									currentFieldInfo.SetValue( returnedObjects[ record ], currentInt );
 									break;
 								case( "System.String" ):
-									currentFieldInfo.SetValue( returnedObjects[ record ], parsedParseValues[ record ] );
+									currentFieldInfo.SetValue( returnedObjects[ record ], columnValues[ record ] );
 									break;
 								case( "System.Boolean" ):
 									// Booleans are true only for "1", "y" or "Y"; any other text,
 									// including "true", reads as false.
-									bool currentBoolean = ( ( parsedParseValues[ record ] == "1" ) || ( parsedParseValues[ record ] == "y" ) || ( parsedParseValues[ record ] == "Y" ) );
+									bool currentBoolean = ( ( columnValues[ record ] == "1" ) || ( columnValues[ record ] == "y" ) || ( columnValues[ record ] == "Y" ) );
 									currentFieldInfo.SetValue( returnedObjects[ record ], currentBoolean );
 									break;
 								default:
@@ -963,9 +963,9 @@ namespace WelneNex.API
 			{
 				if( methodInfo != null )
 				{
-					for( int currentObject = 0 ; currentObject < returnedObjects.Length ; ++currentObject )
+					for( int objectIndex = 0 ; objectIndex < returnedObjects.Length ; ++objectIndex )
 					{
-						methodInfo.Invoke( returnedObjects[ currentObject ] , new object[] {} );
+						methodInfo.Invoke( returnedObjects[ objectIndex ] , new object[] {} );
 					}
 				}
 			}
@@ -1162,9 +1162,8 @@ namespace WelneNex.API
 					stream.Write(data, 0, data.Length);  
 					stream.Close();
 				}
-				catch( Exception e )
+				catch( Exception )
 				{
-					string errorText = e.Message;
 				}
 			}
 			else
@@ -1174,7 +1173,7 @@ namespace WelneNex.API
 				// The multipart body is built in memory first so that ContentLength can be set
 				// before the request stream is opened. Each part is separated by CRLF + "--" +
 				// boundary.
-				byte[] bpack = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
+				byte[] boundaryBytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
 				string format = "\r\n--" + boundary + "\r\nContent-Disposition: form-data; name=\"{0}\";\r\n\r\n{1}";
 
 				// write the post args
@@ -1188,7 +1187,7 @@ namespace WelneNex.API
 				}
 
 				// write the file
-				str.Write(bpack, 0, bpack.Length);
+				str.Write(boundaryBytes, 0, boundaryBytes.Length);
 
 				format = "Content-Disposition: form-data; name=\"{0}\";filename=\"{1}\"\r\n Content-Type: application/octet-stream\r\n\r\n";
 
@@ -1211,7 +1210,7 @@ namespace WelneNex.API
 					{
 						str.Write(buffer, 0, bytesRead);
 					}
-					str.Write(bpack, 0, bpack.Length);
+					str.Write(boundaryBytes, 0, boundaryBytes.Length);
 					fileStream.Close();
 				}
 
@@ -1238,12 +1237,12 @@ namespace WelneNex.API
 			char[] cbuffer = new char[s_nInternetResponseBufferSize];
 			// The reader pulls at most 4096 chars per read and loops until Read returns 0, so
 			// responses of any length are collected whole.
-			int count = streamReader.Read(cbuffer, 0, (int)s_nInternetResponseBufferSize);
+			int count = streamReader.Read(cbuffer, 0, s_nInternetResponseBufferSize);
 			StringBuilder httpResponseBuilder = new StringBuilder();
 			while (count > 0)
 			{
 				httpResponseBuilder.Append(new String(cbuffer, 0, count));
-				count = streamReader.Read(cbuffer, 0, (int)s_nInternetResponseBufferSize);
+				count = streamReader.Read(cbuffer, 0, s_nInternetResponseBufferSize);
 			}
 			m_sLastHttpResponse = httpResponseBuilder.ToString();
 			webResponse.Close();
@@ -1252,15 +1251,15 @@ namespace WelneNex.API
 			// Responses are read as newline-separated "key=value" pairs. A line that splits into
 			// anything other than two parts is dropped, so a value holding a raw '=' is lost. That
 			// is why encoded traffic carries values as hex.
-			string[] tempStrings = m_sLastHttpResponse.Split(new char[] {'\n'});
-			if (tempStrings.Length==0)
+			string[] responseLines = m_sLastHttpResponse.Split(new char[] {'\n'});
+			if (responseLines.Length==0)
 			{
 				throw(new WelneNexResponseException(s_ResourceManager.GetString("EmptyServerResponse")));
 			}
-			for (int i=0;i<tempStrings.Length;++i)
+			for (int i=0;i<responseLines.Length;++i)
 			{
-				string currentToken = (string)tempStrings[i];
-				string[] keyvalues = currentToken.Split(new char[] {'='});
+				string responseLine = responseLines[i];
+				string[] keyvalues = responseLine.Split(new char[] {'='});
 				if (keyvalues.Length == 2)
 				{
 					// Only values are hex-decoded; keys are taken as sent. Plaintext calls, such
@@ -1286,14 +1285,14 @@ namespace WelneNex.API
 				// Only these two error texts, compared case-insensitively, trigger one re-login
 				// and one retry. The retry passes authenticateIfNeeded=false, so a second expiry
 				// is returned as is and the call cannot loop.
-				string temp = m_sLastErrorMessage.ToLower();
-				if( temp == "session expired" )
+				string lowerErrorMessage = m_sLastErrorMessage.ToLower();
+				if( lowerErrorMessage == "session expired" )
 				{
 					m_sSessionToken = s_UninitializedToken;
 					Authenticate();
 					nvcHostResponse = ExecuteAPICall( nvcAPICallArguments, false, encodeData, filesToUpload);
 				}
-				else if( temp == "unknown session id" )
+				else if( lowerErrorMessage == "unknown session id" )
 				{
 					m_sSessionToken = s_UninitializedToken;
 					Authenticate();
@@ -1359,10 +1358,10 @@ namespace WelneNex.API
 			{
 				throw( new System.ApplicationException( s_ResourceManager.GetString( "NoBuildIDTag" ) ) );
 			}
-			int whereBuildIDRealyStarts = buildIdStringTagPosition + "Build ID is ".Length;
+			int buildIdStartPosition = buildIdStringTagPosition + "Build ID is ".Length;
 			// The ID is taken as everything after "Build ID is " to the end of the message. For
 			// "... Build ID is 42" the result is 42; trailing text makes UInt32.Parse throw.
-			string strBuildId = m_sLastInfoMessage.Substring( whereBuildIDRealyStarts , m_sLastInfoMessage.Length - whereBuildIDRealyStarts );
+			string strBuildId = m_sLastInfoMessage.Substring( buildIdStartPosition , m_sLastInfoMessage.Length - buildIdStartPosition );
 
 			uint newIDForBuild = UInt32.Parse( strBuildId );
 
@@ -1380,9 +1379,9 @@ namespace WelneNex.API
 			DatabaseParameterAttribute currentAttribute = FieldAttributes[ 0 ] as DatabaseParameterAttribute;
 			{
 				// Only the first DatabaseParameterAttribute on the field is consulted.
-				foreach( DatabaseSchemeVersion objectForAttribute in currentAttribute.DatabaseSchemeVersions )
+				foreach( DatabaseSchemeVersion schemeVersion in currentAttribute.DatabaseSchemeVersions )
 				{
-					if( objectForAttribute == m_nDatabaseSchemeVersion )
+					if( schemeVersion == m_nDatabaseSchemeVersion )
 					{
 						return( true );
 					}

@@ -314,9 +314,9 @@ namespace WelneNex.API
             if (null == projectName)
                 throw new ArgumentNullException("projectName");
 
-			// The ID starts at zero and only the name is known. The first Sync fills in the rest
+			// The ID starts unset and only the name is known. The first Sync fills in the rest
 			// from the row matched on the key fields (bf_pid and bf_description).
-			this.m_nDatabaseID = 0;
+			this.m_nDatabaseID = WelneNexObject.InvalidIDValue;
 			this.m_sName = projectName;
 		}
 		#endregion

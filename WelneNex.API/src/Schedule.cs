@@ -364,7 +364,7 @@ namespace WelneNex.API
 
 		#region Synchronization Methods
 
-		public new void Sync()
+		public void Sync()
 		{
 			Sync(validFields, classMemberToDBName, databaseKeyFields, tableName, null);
 		}

@@ -155,7 +155,7 @@ namespace WelneNex.API
 		/// PostSync must follow the base Sync, or ServerTransferMode would keep its previous or
 		/// default value.
 		/// </summary>
-		public new void Sync()
+		public void Sync()
 		{
 			Sync(validFields, classMemberToDBName, databaseKeyFields, tableName, null);
 			PostSync();
@@ -206,8 +206,8 @@ namespace WelneNex.API
 			args.Add("platform",poolName );
 			args.Add("passwd",agentPassword );
 
-			string publishOnOff = TransferModeToString(transferMode);
-			args.Add("publish",publishOnOff );
+			string publishMode = TransferModeToString(transferMode);
+			args.Add("publish",publishMode );
 			
 			//Execute the call
 			managementConsole.ExecuteAPICall(args);

@@ -70,7 +70,7 @@ namespace WelneNex.API {
     /// Mapped only under Scheme37, like bf_nchange. Otherwise Inline stays null.
     /// </summary>
     [DatabaseParameter("bf_inline", DatabaseSchemeVersions = new ManagementConsole.DatabaseSchemeVersion[] { ManagementConsole.DatabaseSchemeVersion.Scheme37 })]
-    private string m_nInline = null;
+    private string m_sInline = null;
     /// <summary>
     /// The sign of this value carries extra information beside the chained project ID. The getter
     /// takes Math.Abs before looking up the project, so -12 and 12 both resolve to project 12.
@@ -389,7 +389,7 @@ namespace WelneNex.API {
           Sync();
         }
 
-        return m_nInline;
+        return m_sInline;
       }
     }
 
@@ -699,8 +699,6 @@ namespace WelneNex.API {
       colParams.Add("CloneStep", m_nDatabaseID.ToString());
 
       m_ManagementConsole.ExecuteAPICall(colParams);
-
-      string sLastInfoMessage = m_ManagementConsole.LastInfoMessage;
     }
 
     /// <summary>
@@ -836,7 +834,7 @@ namespace WelneNex.API {
     /// Sync state of this Step with the server.
     /// </summary>
     /// <exception cref="WebException">Web exception or no response was received.</exception>
-    /// <exception cref="WelneNexException">API exception.</exception>
+    /// <exception cref="WelneNexResponseException">API exception.</exception>
     public void Sync() {
       // The record is matched on both project ID and step ID.
       string whereClause = string.Format("WHERE bf_pid={0} AND bf_sid={1}", m_nProjectID, m_nDatabaseID);

@@ -158,7 +158,7 @@ namespace WelneNex.API {
     /// Syncs the state of this TagVar with the WelneNex server.
     /// </summary>
     /// <exception cref="WebException">Web exception or no response was received.</exception>
-    /// <exception cref="WelneNexException">API exception.</exception>
+    /// <exception cref="WelneNexResponseException">API exception.</exception>
     public void Sync() {
       // Both project ID and tag ID select the row.
       string whereClause = string.Format("WHERE bf_pid={0} AND bf_tid={1}", m_nProjectID, m_nTagVarID);

@@ -234,19 +234,19 @@ namespace WelneNex.API {
         colParams.Add("Clause", clause);
         NameValueCollection colRet = m_ManagementConsole.ExecuteAPICall(colParams);
 
-        string[] names = colRet.GetValues("bf_level");
+        string[] levelIDs = colRet.GetValues("bf_level");
 
         // When no rows come back, GetValues returns null and the result is an empty array rather
         // than null.
         int numItems = 0;
-        if(names != null) {
-          numItems = names.Length;
+        if(levelIDs != null) {
+          numItems = levelIDs.Length;
         }
 
         m_AllowedAccessIDs = new Access[numItems];
         for(uint i = 0; i < numItems; i++) {
           // uint.Parse throws if the server returns a value that is not a non-negative integer.
-          m_AllowedAccessIDs[i] = m_ManagementConsole.GetCachedAccess(uint.Parse(names[i]));
+          m_AllowedAccessIDs[i] = m_ManagementConsole.GetCachedAccess(uint.Parse(levelIDs[i]));
         }
 
         return m_AllowedAccessIDs;
@@ -359,7 +359,7 @@ namespace WelneNex.API {
     /// Syncs the state of this User with the WelneNex server.
     /// </summary>
     /// <exception cref="WebException">Web exception or no response was received.</exception>
-    /// <exception cref="WelneNexException">API exception.</exception>
+    /// <exception cref="WelneNexResponseException">API exception.</exception>
     public void Sync() {
       // A null where clause means the row is selected by the database key fields: the user ID and
       // the login.

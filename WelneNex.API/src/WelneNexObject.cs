@@ -141,10 +141,10 @@ namespace WelneNex.API
 			// The class must carry a DatabaseTable attribute. Without one the array is empty and
 			// indexing it throws.
 			DatabaseTableAttribute databaseTableAttribute = databaseTableAttributeArray[0] as DatabaseTableAttribute;
-			var databaseName = databaseTableAttribute.DatabaseTableName;
+			string databaseTableName = databaseTableAttribute.DatabaseTableName;
 			// Passing the Type as the target is accepted only because these fields are static;
 			// reflection ignores the object argument for static fields.
-			tableNameFieldInfo.SetValue(currentClassType, databaseName);
+			tableNameFieldInfo.SetValue(currentClassType, databaseTableName);
 
 			// Go through all synchronized fields to build:
 			//	1) The hashtable that will translate object members to database columns, and 
