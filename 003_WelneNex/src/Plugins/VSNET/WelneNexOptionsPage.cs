@@ -79,7 +79,7 @@ namespace WelneNex.Plugins.VSNET
 		#endregion
 
 		#region WelneNex Event Functions
-		private void WelneNexOptions_Load(object sender, System.EventArgs e)
+		private void WelneNexOptionsPage_Load(object sender, System.EventArgs e)
 		{
 			try
 			{

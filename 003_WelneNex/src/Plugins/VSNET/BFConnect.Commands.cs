@@ -135,14 +135,14 @@ namespace WelneNex.Plugins.VSNET
 
                     try
                     {
-                        Command newCmdAddToProject = m_applicationObject.Commands.AddNamedCommand(m_addInInstance, RUN_SELECTED_REFLECTION_COMMAND, commandName, toolTipText,
+                        Command runSelectedReflectionCommand = m_applicationObject.Commands.AddNamedCommand(m_addInInstance, RUN_SELECTED_REFLECTION_COMMAND, commandName, toolTipText,
                                                                                                 false, nBitmapOnOffset,
                                                                                                 ref aContextGUIDS, (int)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled);
 
                         // Position 1 places the command at the top of the Project menu.
                         // SetReflection is added afterwards at the same position, so it ends up
                         // above this one.
-                        newCmdAddToProject.AddControl(((CommandBars)m_applicationObject.CommandBars)["Project"], 1);
+                        runSelectedReflectionCommand.AddControl(((CommandBars)m_applicationObject.CommandBars)["Project"], 1);
                         
                     }
                     catch(System.Exception e)
@@ -157,14 +157,14 @@ namespace WelneNex.Plugins.VSNET
 
                     try
                     {
-                        Command newCmdAddToProject = m_applicationObject.Commands.AddNamedCommand(m_addInInstance, SET_REFLECTION_COMMAND, commandName, toolTipText,
+                        Command setReflectionCommand = m_applicationObject.Commands.AddNamedCommand(m_addInInstance, SET_REFLECTION_COMMAND, commandName, toolTipText,
                                                                                                 false, nBitmapOnOffset,
                                                                                                 ref aContextGUIDS, (int)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled);
 
-                        CommandBarControl newBarControlAddToProject = (CommandBarControl)newCmdAddToProject.AddControl(((CommandBars)m_applicationObject.CommandBars)["Project"], 1);
+                        CommandBarControl setReflectionControl = (CommandBarControl)setReflectionCommand.AddControl(((CommandBars)m_applicationObject.CommandBars)["Project"], 1);
                         // BeginGroup draws a separator above the item, which keeps the add-in's
                         // entries apart from the built-in ones.
-                        newBarControlAddToProject.BeginGroup = true;
+                        setReflectionControl.BeginGroup = true;
                         
                     }
                     catch(System.Exception e)
@@ -194,8 +194,6 @@ namespace WelneNex.Plugins.VSNET
                     // accelerator markers. If a caption does not match, the lookup throws, the
                     // error is logged, and the show-windows command exists with no menu entry.
                     CommandBarPopup viewMenuBarPopup = (CommandBarPopup)((CommandBars)m_applicationObject.CommandBars)["MenuBar"].Controls[@"&View"];
-                    CommandBar viewCommandBar = viewMenuBarPopup.CommandBar;
-
                     CommandBarPopup otherWindowsMenuBarPopup = (CommandBarPopup)viewMenuBarPopup.Controls[@"Oth&er Windows"];
                     CommandBar otherWindowsCommandBar = otherWindowsMenuBarPopup.CommandBar;
 
@@ -260,38 +258,35 @@ namespace WelneNex.Plugins.VSNET
                     case SHOW_WINDOWS_COMMAND_FULLNAME:
                         if(m_bCommandLineInvocation == true)
                         {
-                            status = (vsCommandStatus)vsCommandStatus.vsCommandStatusUnsupported;
+                            status = vsCommandStatus.vsCommandStatusUnsupported;
                         }
                         else
                         {
-                            // The cast applies to the first flag only. The sum is still the
-                            // combination of Supported and Enabled, because the two are separate
-                            // bit flags.
-                            status =  (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled;
+                            status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
                         }
                         break;
 
                     case SET_REFLECTION_COMMAND_FULLNAME:
                         if(m_bCommandLineInvocation == true)
                         {
-                            status = (vsCommandStatus)vsCommandStatus.vsCommandStatusUnsupported;
+                            status = vsCommandStatus.vsCommandStatusUnsupported;
                         }
                         else
                         {
-                            status =  (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled;
+                            status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
                         }
                         break;
 
                     case RUN_REFLECTION_COMMAND_FULLNAME:
                         // This command is always enabled, including from the command line, because
                         // it is the only one meant to run there.
-                        status =  (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled;
+                        status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
                         break;
 
                     case RUN_SELECTED_REFLECTION_COMMAND_FULLNAME:
                         if(m_bCommandLineInvocation == true)
                         {
-                            status = (vsCommandStatus)vsCommandStatus.vsCommandStatusUnsupported;
+                            status = vsCommandStatus.vsCommandStatusUnsupported;
                         }
                         else
                         {
@@ -300,7 +295,7 @@ namespace WelneNex.Plugins.VSNET
                             // touching project settings while the IDE is still loading.
                             if(m_bUILoaded == false)
                             {
-                                status = (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled;
+                                status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
                             }
                             else
                             {
@@ -320,16 +315,16 @@ namespace WelneNex.Plugins.VSNET
                                     // inactive, the command stays visible but is shown latched
                                     // instead of enabled. Exec makes the same checks again before
                                     // running.
-                                    status = (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusLatched;
+                                    status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusLatched;
                                     return;
                                 }
                                 if(settings.ReflectorFileData.Active == false)
                                 {
-                                    status = (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusLatched;
+                                    status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusLatched;
                                     return;
                                 }
 
-                                status = (vsCommandStatus)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled;
+                                status = vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
                             }
                         }
                         break;
@@ -360,14 +355,14 @@ namespace WelneNex.Plugins.VSNET
 			// part of a plain token.
 			for(Match m = Regex.Match(varIn, "(('[^']*')|(\"[^\"]*\")|([^ ]+))\\s*"); m.Success; m = m.NextMatch())
 			{
-				string temp			= m.Groups[1].Value;
+				string token			= m.Groups[1].Value;
 				// Group 1 is never empty, since every alternative matches at least one character,
-				// so indexing temp[0] is within range. A quoted token is at least two characters
+				// so indexing token[0] is within range. A quoted token is at least two characters
 				// long and ends with the quote it starts with; stripping its first and last character
 				// leaves the inner text, which is empty for '' or "". A stray quote stays as typed.
-				if(temp.Length > 1 && (temp[0] == '\'' || temp[0] == '"') && temp[temp.Length - 1] == temp[0])
-					temp			= temp.Substring(1, temp.Length - 2);
-				args.Add(temp);
+				if(token.Length > 1 && (token[0] == '\'' || token[0] == '"') && token[token.Length - 1] == token[0])
+					token			= token.Substring(1, token.Length - 2);
+				args.Add(token);
 			}
 			return args;
 		}

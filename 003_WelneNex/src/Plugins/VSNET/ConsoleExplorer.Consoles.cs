@@ -27,7 +27,7 @@ namespace WelneNex.Plugins.VSNET
         /// sit in adjacent pairs, and the last index is the placeholder shown when no consoles
         /// exist.
         /// </summary>
-        private static readonly int ICON_Console_Selected = (int)0;
+        private static readonly int ICON_Console_Selected = 0;
 
 
 

@@ -375,7 +375,7 @@ namespace WelneNex.Plugins.VSNET {
       this.m_helpProvider.SetShowHelp(this, ((bool)(resources.GetObject("$this.ShowHelp"))));
       this.Size = ((System.Drawing.Size)(resources.GetObject("$this.Size")));
       this.m_toolTip.SetToolTip(this, resources.GetString("$this.ToolTip"));
-      this.Load += new System.EventHandler(this.WelneNexOptions_Load);
+      this.Load += new System.EventHandler(this.WelneNexOptionsPage_Load);
       this.groupBoxBuildRefresh.ResumeLayout(false);
       this.groupBoxWelneNexWindows.ResumeLayout(false);
       this.ResumeLayout(false);

@@ -99,7 +99,7 @@ namespace WelneNex.Utils
 					if ( nPos > 0 )
 					{
 						// "WelneNex.Utils.GenericLogger" becomes "GenericLogger".
-						type = type.Substring( type.LastIndexOf('.') + 1 );
+						type = type.Substring( nPos + 1 );
 					}
 
 					sMethodName = type + "." + methodBase.Name;
@@ -146,15 +146,9 @@ namespace WelneNex.Utils
 					}
 
 					string sText;
-					StreamReader reader = new StreamReader( sLogFileName );
-
-					try
+					using( StreamReader reader = new StreamReader( sLogFileName ) )
 					{
 						sText = reader.ReadToEnd();
-					}
-					finally
-					{
-						reader?.Dispose();
 					}
 
 					File.Delete( sLogFileName );

@@ -236,11 +236,11 @@ namespace WelneNex.Plugins.VSNET
 			//initially, and also whenever the toggle buttons are clicked
 
 			//first invoke this method on the corrent thread
-			UpdateShownBuildsListDelegate createMethod = new UpdateShownBuildsListDelegate(UpdateShownBuildsListOnCorrectThread);
+			UpdateShownBuildsListDelegate updateMethod = new UpdateShownBuildsListDelegate(UpdateShownBuildsListOnCorrectThread);
 			// Invoke runs the fill on the thread that owns the control and blocks until it ends,
 			// so callers may come from other threads. It throws if the control's handle has not
 			// been created yet.
-			base.Invoke(createMethod);
+			base.Invoke(updateMethod);
 		}
 
 		

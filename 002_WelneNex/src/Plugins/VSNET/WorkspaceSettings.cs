@@ -1,5 +1,0 @@
-using WelneNex.Utils;
-
-namespace WelneNex.Plugins.VSNET
-{
-}
