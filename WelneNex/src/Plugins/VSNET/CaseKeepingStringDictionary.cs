@@ -6,9 +6,9 @@ namespace WelneNex.Plugins.VSNET
 {
 	/// <summary>
 	/// The reflector's file lists and environment values. A plain StringDictionary stores its keys
-	/// lower-cased, which made the checked files' relative paths (and so the zip's entry names) and
-	/// the environment names lower case: paths no case-sensitive disk finds. This one keeps each key
-	/// as given; keys still match one another without regard to case, as StringDictionary's do.
+	/// lower-cased; this one keeps each key as given, so the checked files' relative paths, the
+	/// zip's entry names and the environment names keep their case. Keys still match one another
+	/// without regard to case, as StringDictionary's do.
 	/// </summary>
 	public class CaseKeepingStringDictionary : StringDictionary
 	{

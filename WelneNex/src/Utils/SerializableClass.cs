@@ -104,10 +104,10 @@ namespace WelneNex.Utils
 					inputFile.Close();
 					return;
 				}
-				SerializableClass thisInstance = deserializedObject as SerializableClass;
+				SerializableClass deserializedInstance = deserializedObject as SerializableClass;
 				// The temporary copy is marked clean so its own finalizer does not write it back
 				// to disk.
-				thisInstance.m_bClassDataDirty = false;
+				deserializedInstance.m_bClassDataDirty = false;
 				inputFile.Close();
 
 				// Only non-public instance fields are copied into this object, so the deserialized

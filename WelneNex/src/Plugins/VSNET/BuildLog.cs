@@ -45,7 +45,7 @@ public class BuildLog : System.Windows.Forms.UserControl
 
         m_sDetailsText = Settings.ResourceManager.GetString("DetailsTreeNodeName");
 
-        Int32 iconIndex = 8;
+        Int32 iconIndex = (int)Build.Result.NoData;
         String noBuildDataText = Settings.ResourceManager.GetString("NoBuildData");
         m_treeNodeNoBuildLogData = new TreeNode(noBuildDataText, iconIndex, iconIndex);
     }
@@ -384,7 +384,7 @@ public class BuildLog : System.Windows.Forms.UserControl
             // We refactor how the log messages are placed, this creates a master build message
             // called "Details". Within this message, all other command, status and error messages
             // are nested.
-            TreeNode CommandNode = e.Node;
+            TreeNode stepNode = e.Node;
 
             treeViewBuilds.BeginUpdate();
 
@@ -394,7 +394,7 @@ public class BuildLog : System.Windows.Forms.UserControl
             {
                 // Create a node for the details message
                 DetailsNode = new TreeNode(m_sDetailsText, ICON_Empty, ICON_Empty);
-                CommandNode.Nodes.Add(DetailsNode);
+                stepNode.Nodes.Add(DetailsNode);
             }
             else
                 DetailsNode = e.Node.Nodes[0];
@@ -405,14 +405,14 @@ public class BuildLog : System.Windows.Forms.UserControl
             TreeNode CurrentNode = DetailsNode;
             for (int i = 0; i < log_data.Length; i++)
             {
-                // A close approximation of WelneNex console version X
+                // A close approximation of a Scheme37 WelneNex console
                 if (buildStepResult.ManagementConsole.SchemeVersion == ManagementConsole.DatabaseSchemeVersion.Scheme37)
                 {
                     if (log_data[i].Message.StartsWith("EXEC: "))
-                        CurrentNode = CommandNode;
+                        CurrentNode = stepNode;
                 }
                 else if (log_data[i].MessageLogType == BuildLogData.LogType.EXEC)
-                    CurrentNode = CommandNode;
+                    CurrentNode = stepNode;
                 else
                     CurrentNode = DetailsNode;
 

@@ -509,7 +509,7 @@ namespace WelneNex.Plugins.VSNET
 
 			foreach (API.Build currentBuild in m_CurrentProject.AllBuilds)
 			{
-				// States without a case here, Repeat among them, fall through the switch and are
+				// States without a case here, PreProcessing among them, fall through the switch and are
 				// always listed. A continue inside a case moves on to the next build, so that
 				// build is skipped.
 				switch(currentBuild.BuildState)
@@ -574,9 +574,9 @@ namespace WelneNex.Plugins.VSNET
 			// The image index is the numeric value of the build state, so imageListBuildStates
 			// must keep its images in the same order as the State enum.
 			int imageIndex				= (int)currentBuild.BuildState;
-			// if the build state is "repeat pending" - use the 'Waiting' icon.
+			// if the build state is "pre-processing" - use the 'Waiting' icon.
 			if (currentBuild.BuildState == API.Build.State.PreProcessing)
-				imageIndex				= 0;
+				imageIndex				= (int)API.Build.State.Waiting;
 
 			// add the item
 			ListViewItem	newItem		= new ListViewItem(new string[] {tag, state, result, userOwner}, imageIndex );

@@ -218,39 +218,39 @@ namespace WelneNex.Plugins.VSNET
             ArrayList projectItems = new ArrayList();
             // Visited set for projects; prevents infinite loops when dependencies form a cycle or
             // share a common project.
-            ArrayList projectQueueForTraversial = new ArrayList();
+            ArrayList visitedProjects = new ArrayList();
 
 			string projectDirName = Path.GetDirectoryName( projectToAnalyze.FullName );
 
-            Queue queueForTraversial = new Queue();
-            queueForTraversial.Enqueue( projectToAnalyze );
+            Queue pendingProjects = new Queue();
+            pendingProjects.Enqueue( projectToAnalyze );
 
-            while ( queueForTraversial.Count != 0 )
+            while ( pendingProjects.Count != 0 )
             {
                 //add project name to collection
-                Project childProject = queueForTraversial.Dequeue() as Project;
+                Project childProject = pendingProjects.Dequeue() as Project;
 
                 // Marked visited when dequeued; a project already queued is not queued again.
-                projectQueueForTraversial.Add(childProject);
+                visitedProjects.Add(childProject);
 
                 String projectFileName = WelneNex.Utils.RelativePath.GetRelativePath(childProject.FullName, projectDirName);
                 projectItems.Add( projectFileName );
 
                 // Breadth-first walk over nested items such as folders and dependent files.
-                Queue subQueueForTraversial = new Queue();
+                Queue pendingItems = new Queue();
 
                 foreach ( ProjectItem projectItem in childProject.ProjectItems )
                 {
-                    subQueueForTraversial.Enqueue( projectItem );
+                    pendingItems.Enqueue( projectItem );
                 }
 
-                while ( subQueueForTraversial.Count != 0 )
+                while ( pendingItems.Count != 0 )
                 {
-                    ProjectItem childProjectItem = subQueueForTraversial.Dequeue() as ProjectItem;
+                    ProjectItem childProjectItem = pendingItems.Dequeue() as ProjectItem;
 
-                    foreach ( ProjectItem projectItemItem in childProjectItem.ProjectItems )
+                    foreach ( ProjectItem nestedItem in childProjectItem.ProjectItems )
                     {
-                        subQueueForTraversial.Enqueue( projectItemItem );
+                        pendingItems.Enqueue( nestedItem );
                     }
 
                     // Only the first file name of each item is used; items with several files
@@ -260,8 +260,8 @@ namespace WelneNex.Plugins.VSNET
                     // Folders and virtual items have no file on disk and are left out.
                     if ( System.IO.File.Exists( childProjectItemFileName ) )
                     {
-						string relitiveProjectItemName = WelneNex.Utils.RelativePath.GetRelativePath( childProjectItemFileName, projectDirName );
-						projectItems.Add( relitiveProjectItemName );
+						string relativeItemPath = WelneNex.Utils.RelativePath.GetRelativePath( childProjectItemFileName, projectDirName );
+						projectItems.Add( relativeItemPath );
 					}
 				}
 
@@ -270,8 +270,8 @@ namespace WelneNex.Plugins.VSNET
 				{
 					// Dependencies outside this project's folder still appear, as paths relative
 					// to it.
-					if (!projectQueueForTraversial.Contains(child) && !queueForTraversial.Contains(child))
-						queueForTraversial.Enqueue(child);
+					if (!visitedProjects.Contains(child) && !pendingProjects.Contains(child))
+						pendingProjects.Enqueue(child);
 				}
 			}
 

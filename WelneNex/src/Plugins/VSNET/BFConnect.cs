@@ -169,9 +169,8 @@ namespace WelneNex.Plugins.VSNET
 				theCommand = (Command)cEnumerator.Current;
 				if (theCommand.Name != null)
 				{
-					// A prefix match also catches the old prefix, because PLUGIN_NAME itself
-					// starts with OLD_PLUGIN_NAME's "...Connect" only if they share text; both are
-					// checked explicitly to be sure.
+					// Commands under the old prefix are deleted too; neither prefix starts with the
+					// other, so both are checked.
 					if (theCommand.Name.StartsWith(PLUGIN_NAME) ||
 						theCommand.Name.StartsWith(OLD_PLUGIN_NAME))
 						theCommand.Delete();

@@ -178,8 +178,8 @@ namespace WelneNex.Plugins.VSNET
       try
       {
         Cursor curCursor = Cursor;
-        SetCursorDelegate SetCursor = new SetCursorDelegate( SetCursorOnCorrectThread );
-        Invoke( SetCursor, new object[] { Cursors.WaitCursor } );
+        SetCursorDelegate setWaitCursor = new SetCursorDelegate( SetCursorOnCorrectThread );
+        Invoke( setWaitCursor, new object[] { Cursors.WaitCursor } );
 
         // cache the folder image indicies
         m_nClosedFolderIndex =
@@ -240,8 +240,8 @@ namespace WelneNex.Plugins.VSNET
           EndInvoke( result );
         }
 
-        SetCursorDelegate SetCursor2 = new SetCursorDelegate( SetCursorOnCorrectThread );
-        Invoke( SetCursor2, new object[] { curCursor } );
+        SetCursorDelegate restoreCursor = new SetCursorDelegate( SetCursorOnCorrectThread );
+        Invoke( restoreCursor, new object[] { curCursor } );
       }
       catch ( Exception exception )
       {
@@ -1447,8 +1447,8 @@ namespace WelneNex.Plugins.VSNET
       {
         // only update project files when all data is known
         m_ProjectReflectorSettings.ReflectorFileData.DictionaryAllFiles = this.m_AllFilesList;
-        // A checked file gone from the project has no node to uncheck: it goes with it, or the
-        // run would find it missing again after every review.
+        // A checked file gone from the project has no node to uncheck, so it is removed from the
+        // checked items here.
         foreach ( string file in new ArrayList( m_ReflectorFileData.DictionaryCheckedItems.Keys ) )
           if ( !m_AllFilesList.ContainsKey( file ) )
             m_ReflectorFileData.DictionaryCheckedItems.Remove( file );
@@ -1457,7 +1457,7 @@ namespace WelneNex.Plugins.VSNET
       // Marks the data for saving; cancel clears this mark.
       m_ProjectReflectorSettings.ReflectorFileData.Dirty = true;
       Settings.StaticSettings.ClassDataDirty = true;
-      // Saved now too, not only when the IDE exits: a command-line RunReflection reads them.
+      // Saved at once, not only when the IDE exits: a command-line RunReflection reads them.
       m_ProjectReflectorSettings.ReflectorFileData.WriteToDisk();
       Settings.StaticSettings.WriteToDisk();
     }
@@ -1489,8 +1489,7 @@ namespace WelneNex.Plugins.VSNET
           CheckParentNode( e.Node );
 
           // During the initial pass from the saved list the entries are already in
-          // DictionaryCheckedItems. StringDictionary.Add throws on a key that is already present,
-          // so adding them is skipped until the tree is marked initialized.
+          // DictionaryCheckedItems, so adding them is skipped until the tree is marked initialized.
           if ( m_bTreeInitialized == false )
           {
             return;

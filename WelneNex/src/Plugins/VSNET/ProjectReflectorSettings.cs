@@ -276,8 +276,8 @@ public partial class ProjectReflectorSettings
 			return;
 		}
 
-		WelneNex.API.Project obProject = null;
-		WelneNex.API.Step obStep = null;
+		WelneNex.API.Project consoleProject = null;
+		WelneNex.API.Step consoleStep = null;
 
 		try
 		{
@@ -289,25 +289,25 @@ public partial class ProjectReflectorSettings
 				if((proj.IsLibrary == false)
 				&& (InternalAPIAccess.GetDatabaseID(proj) == m_nProjectID))
 				{
-					obProject = proj;
+					consoleProject = proj;
 					break;
 				}
 			}
-			if(obProject == null)
+			if(consoleProject == null)
 			{
 				PromptForCorrectingSettings(project, "RefProjectProblemTitle", "RefProjectProblemText", false, bCommandLineInvocation);
 				return;
 			}
 
-			foreach(WelneNex.API.Step step in obProject.Steps)
+			foreach(WelneNex.API.Step step in consoleProject.Steps)
 			{
 				if(InternalAPIAccess.GetDatabaseID(step) == m_nStepID)
 				{
-					obStep = step;
+					consoleStep = step;
 					break;
 				}
 			}
-			if(obStep == null)
+			if(consoleStep == null)
 			{
 				PromptForCorrectingSettings(project, "RefStepProblemTitle", "RefStepProblemText", false, bCommandLineInvocation);
 				return;
@@ -327,18 +327,18 @@ public partial class ProjectReflectorSettings
 
 		// We have to save the soln so we can write to it
 
-		// Determine solution path
-        string solutionFullPath = Path.GetDirectoryName(project.FileName);
+		// Determine the project directory
+        string projectDirectory = Path.GetDirectoryName(project.FileName);
 		bool bSolutionPathModified = false;
 
-		// Relative paths below use solutionFullPath, the project directory, as their base. Keys in
+		// Relative paths below use projectDirectory as their base. Keys in
 		// DictionaryCheckedItems are relative to that same directory (see the Path.Combine above),
 		// so ContainsKey can match.
 		Solution sln = project.DTE.Solution;
 		// An unsaved solution matters only when its own file is one of the checked items.
-		if(!sln.Saved==true)
+		if(!sln.Saved)
 		{
-			string relativeSolutionPath = RelativePath.GetRelativePath(sln.FullName, solutionFullPath);
+			string relativeSolutionPath = RelativePath.GetRelativePath(sln.FullName, projectDirectory);
 			if(m_ReflectorFileData.DictionaryCheckedItems.ContainsKey(relativeSolutionPath))
 			{
 				bSolutionPathModified = true;
@@ -352,7 +352,7 @@ public partial class ProjectReflectorSettings
         {
             if (!document.Saved)
             {
-                string relativeDocumentPath = RelativePath.GetRelativePath(document.FullName, solutionFullPath);
+                string relativeDocumentPath = RelativePath.GetRelativePath(document.FullName, projectDirectory);
                 if (m_ReflectorFileData.DictionaryCheckedItems.ContainsKey(relativeDocumentPath))
                 {
                     // Add it in a format that allows save later
@@ -368,16 +368,16 @@ public partial class ProjectReflectorSettings
 		foreach(EnvDTE.Project nestedProject in sln.Projects)
 		{
 			// Projects of this Kind are skipped entirely.
-			if(nestedProject.Kind != "{66A2671D-8FB5-11D2-AA7E-00C04F688DDE}")
+			if(nestedProject.Kind != VisStudioUtils.MiscItemsKind)
 			{
-				string relativeProjectPath = RelativePath.GetRelativePath(nestedProject.FileName, solutionFullPath);
+				string relativeProjectPath = RelativePath.GetRelativePath(nestedProject.FileName, projectDirectory);
 
 				if(m_ReflectorFileData.DictionaryCheckedItems.ContainsKey(relativeProjectPath))
 				{
 					switch(nestedProject.Kind)
 					{
 						// C++
-						case "{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}" :
+						case VisStudioUtils.CPP_ProjectKind :
 
 							// C++ projects report unsaved state through VCProject.IsDirty and are
 							// saved through VCProject.Save, not through the EnvDTE Saved flag.
@@ -391,8 +391,8 @@ public partial class ProjectReflectorSettings
 							break;
 
 						// VB and C#
-						case "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}" :
-						case "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}" :
+						case VisStudioUtils.VB_ProjectKind :
+						case VisStudioUtils.CSharp_ProjectKind :
 							if(!nestedProject.Saved)
 							{
 								// Add it in a format that allows save later
@@ -438,25 +438,25 @@ public partial class ProjectReflectorSettings
 
 				if(bSolutionPathModified)
 				{
-					sln.SaveAs((string)sln.FileName);
+					sln.SaveAs(sln.FileName);
 				}
 			}
         }
 
 		// Create a Zip file liked by the resolved project files contents
 		string tempPath = Path.GetTempFileName();
-		java.util.zip.ZipOutputStream zipFile = null;
+		java.util.zip.ZipOutputStream zipStream = null;
 		java.io.FileInputStream inFile;
-		java.util.zip.ZipEntry theFile;
+		java.util.zip.ZipEntry zipEntry;
 		int bytesRead;
 		// J# streams take sbyte buffers, and each read copies at most 1024 bytes.
 		sbyte[] buf = new sbyte[1024];
 
 		// The empty temp file from GetTempFileName is overwritten as the zip archive.
-		zipFile = new java.util.zip.ZipOutputStream (new java.io.FileOutputStream (tempPath));
+		zipStream = new java.util.zip.ZipOutputStream (new java.io.FileOutputStream (tempPath));
 
 		// Deflate level on the 0 to 9 scale, trading speed against size.
-		zipFile.setLevel(6); // tune this variable
+		zipStream.setLevel(6); // tune this variable
 
 		foreach(string relativeDocumentPath in m_ReflectorFileData.DictionaryCheckedItems.Keys)
 		{
@@ -466,44 +466,40 @@ public partial class ProjectReflectorSettings
 
 			inFile = new java.io.FileInputStream(canonicalPath);
 			// Zip entry names use forward slashes, so "src\a.cs" is stored as "src/a.cs".
-			theFile = new java.util.zip.ZipEntry(relativeDocumentPath.Replace("\\","/"));
+			zipEntry = new java.util.zip.ZipEntry(relativeDocumentPath.Replace("\\","/"));
 
 			// Add the file
-			zipFile.putNextEntry (theFile);
+			zipStream.putNextEntry (zipEntry);
 			bytesRead = 0;
 			// read each batch of bytes, saving each batch in the Zip file
 			while ((bytesRead = inFile.read(buf)) > 0)
 			{
-				zipFile.write (buf, 0, bytesRead);
+				zipStream.write (buf, 0, bytesRead);
 			}
 			// ready for a new input file and new entry; close the current file
-			zipFile.closeEntry();
+			zipStream.closeEntry();
 			inFile.close();
 		}
 
-		zipFile.close();
+		zipStream.close();
 
 		StringBuilder strbuildEnvironment = new StringBuilder();
 		foreach(DictionaryEntry entry in m_ReflectorFileData.DictionaryEnvironment)
 		{
 			// One line per variable, for example key PATH with value C:\x gives "S:PATH:C:\x\n".
-			strbuildEnvironment.AppendFormat("S:{0}:{1}\n", (string)entry.Key, (string)entry.Value);
+			strbuildEnvironment.AppendFormat("S:{0}:{1}\n", entry.Key, entry.Value);
 		}
 
 		string[] reflectFiles = {tempPath};
 
-		WelneNex.API.ManagementConsole mgmtConsole = m_ManagementConsoleSettings.ManagementConsole;
-		WelneNex.API.Project buildProject = obProject;
-		WelneNex.API.Step buildStep = obStep;
-		string relpath = m_sRelativeReflectionPath;
 
 		// Now pass the zip file, the step, project, and mgmt console to the web service
 		// which will save these env variables tojust to a file folder and pass the number
 		// to the C#/web API (AuthenticatedPost is slightly cumbersome)
-		Build objBuild = InternalAPIAccess.PostReflection(mgmtConsole, 
-																		 buildProject, 
-																		 buildStep, 
-																		 relpath, 
+		Build objBuild = InternalAPIAccess.PostReflection(m_ManagementConsoleSettings.ManagementConsole, 
+																		 consoleProject, 
+																		 consoleStep, 
+																		 m_sRelativeReflectionPath, 
 																		 reflectFiles, 
 																		 strbuildEnvironment.ToString());
 
@@ -532,7 +528,7 @@ public partial class ProjectReflectorSettings
 		}
 		else
 		{
-			BFConnect.StaticConnect.BuildInfo.LoadProjectInfo(obProject, true);
+			BFConnect.StaticConnect.BuildInfo.LoadProjectInfo(consoleProject, true);
 		}
 	}	
 

@@ -210,10 +210,10 @@ namespace WelneNex.Plugins.VSNET
 					"Expected Build, had type: {0}", nodeToRemove.Tag.GetType().FullName);
 				return;
 			}
-			ManagementConsoleSettings bfConIDEConfigInfo = (ManagementConsoleSettings)nodeToRemove.Tag;
+			ManagementConsoleSettings nodeConsoleSettings = (ManagementConsoleSettings)nodeToRemove.Tag;
 			// When the settings refuse the removal, the tree is left as it is, so tree and
 			// settings keep the same consoles.
-			bool bRemoved = Settings.StaticSettings.RemoveManagementConsole(bfConIDEConfigInfo, true);
+			bool bRemoved = Settings.StaticSettings.RemoveManagementConsole(nodeConsoleSettings, true);
 			if(bRemoved == false)
 			{
 				return;
@@ -230,7 +230,7 @@ namespace WelneNex.Plugins.VSNET
 			{
 				// The build info view drops the builds of the removed console so none remain from
 				// a console that is no longer listed.
-				BFConnect.StaticConnect.BuildInfo.ClearBuildListForConsole(bfConIDEConfigInfo.ManagementConsole);
+				BFConnect.StaticConnect.BuildInfo.ClearBuildListForConsole(nodeConsoleSettings.ManagementConsole);
 			}
 		}
 
@@ -516,11 +516,11 @@ namespace WelneNex.Plugins.VSNET
 				return;
 			}
 
-			ManagementConsoleSettings bfConXConfigInfo = (ManagementConsoleSettings)m_CurrentlySelectedNode.Tag;
+			ManagementConsoleSettings selectedConsoleSettings = (ManagementConsoleSettings)m_CurrentlySelectedNode.Tag;
 
 			//Set name (in case it changed)
-			if(m_CurrentlySelectedNode.Text != bfConXConfigInfo.Name) {
-				m_CurrentlySelectedNode.Text = bfConXConfigInfo.Name;
+			if(m_CurrentlySelectedNode.Text != selectedConsoleSettings.Name) {
+				m_CurrentlySelectedNode.Text = selectedConsoleSettings.Name;
 			}
 
 
@@ -531,7 +531,7 @@ namespace WelneNex.Plugins.VSNET
 			BFConnect.ApplicationObject.StatusBar.Animate(true, EnvDTE.vsStatusAnimation.vsStatusAnimationSync);
 			BFConnect.ApplicationObject.StatusBar.Text = string.Format(
 				Settings.ResourceManager.GetString("StatusBarLoadingConsoleText"),
-				bfConXConfigInfo.Name);
+				selectedConsoleSettings.Name);
 
 			// BeginUpdate calls nest. When called from the Edit or F5 handlers, which also call
 			// BeginUpdate, redrawing resumes only at their outer EndUpdate.
@@ -539,7 +539,7 @@ namespace WelneNex.Plugins.VSNET
 			try
 			{
 				//Refresh the data
-				bfConXConfigInfo.ManagementConsole.Refresh();
+				selectedConsoleSettings.ManagementConsole.Refresh();
 				//Set the icon for the console node
 				if(m_CurrentlySelectedNode.ImageIndex != ICON_Console_Selected) {
 					m_CurrentlySelectedNode.ImageIndex = ICON_Console_Selected;
@@ -548,7 +548,7 @@ namespace WelneNex.Plugins.VSNET
 					m_CurrentlySelectedNode.SelectedImageIndex = ICON_Console_UnSelected;
 				}
 				//Add the Projects
-				foreach (WelneNex.API.Project project in bfConXConfigInfo.ManagementConsole.Projects)
+				foreach (WelneNex.API.Project project in selectedConsoleSettings.ManagementConsole.Projects)
 				{
 					int NormalImageIndex		= ICON_Project_Selected;
 					int SelectedImageIndex	= ICON_Project_UnSelected;
@@ -583,7 +583,7 @@ namespace WelneNex.Plugins.VSNET
 				string tooltipText = Settings.ResourceManager.GetString("ToolTipConsole");
 				// This replaces any exception message left in the tooltip by an earlier failed
 				// load.
-				bfConXConfigInfo.ToolTipText = tooltipText + bfConXConfigInfo.Name;
+				selectedConsoleSettings.ToolTipText = tooltipText + selectedConsoleSettings.Name;
 			}
 			catch (Exception exp)
 			{
@@ -595,7 +595,7 @@ namespace WelneNex.Plugins.VSNET
 					m_CurrentlySelectedNode.SelectedImageIndex = ICON_ConsoleError_UnSelected;
 				}
 				//Set the tooltip text
-				bfConXConfigInfo.ToolTipText = exp.Message;
+				selectedConsoleSettings.ToolTipText = exp.Message;
 			}
 			// The catch takes every Exception, so EndUpdate and the status bar reset run after a
 			// failed refresh too.
@@ -628,13 +628,13 @@ namespace WelneNex.Plugins.VSNET
 						"Expected Console, had type: {0}", m_CurrentlySelectedNode.Tag.GetType().FullName);
 					return;
 				}
-				ManagementConsoleSettings bfConIDEConfigInfo = (ManagementConsoleSettings)m_CurrentlySelectedNode.Tag;
+				ManagementConsoleSettings nodeConsoleSettings = (ManagementConsoleSettings)m_CurrentlySelectedNode.Tag;
 
 				//Start the edit properties form
 				string title = Settings.ResourceManager.GetString("EditConsoleEditTitle");
-				EditConsolePropertiesForm epf = new EditConsolePropertiesForm(title, bfConIDEConfigInfo);
-				DialogResult res = epf.ShowDialog();
-				epf.Dispose();
+				EditConsolePropertiesForm consoleEditForm = new EditConsolePropertiesForm(title, nodeConsoleSettings);
+				DialogResult res = consoleEditForm.ShowDialog();
+				consoleEditForm.Dispose();
 				if(res != DialogResult.OK)
 				{
 					return;
@@ -770,9 +770,9 @@ namespace WelneNex.Plugins.VSNET
 				}
 				else if(m_CurrentTipNode.Tag is ManagementConsoleSettings)
 				{
-					ManagementConsoleSettings bfConIDEConfigInfo =
+					ManagementConsoleSettings nodeConsoleSettings =
 						(ManagementConsoleSettings)m_CurrentTipNode.Tag;
-					m_ToolTip.SetToolTip(treeViewProjects, bfConIDEConfigInfo.ToolTipText);
+					m_ToolTip.SetToolTip(treeViewProjects, nodeConsoleSettings.ToolTipText);
 				}
 				else
 				{

@@ -280,7 +280,7 @@ namespace WelneNex.Plugins.VSNET
 
         /// <summary>
         /// Disabling these controls does not clear the text. OnOK parses textBoxMinutes even when
-        /// refresh is off, so an empty box still fails there.
+        /// refresh is off, and a box that does not parse keeps the old minutes.
         /// </summary>
         private void UpdateRefreshSettingsEnabled()
         {
