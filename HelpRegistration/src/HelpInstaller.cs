@@ -17,7 +17,7 @@ namespace HelpRegistration
 	public class HelpInstaller : System.Configuration.Install.Installer
 	{
 		/// <summary>
-		/// These constants and the user32 imports below are not used by the code shown.
+		/// These constants and the user32 imports below are not used by this installer.
 		/// </summary>
 		const int SWP_NOMOVE  = 0x0002;   
 		const int SWP_NOSIZE  = 0x0001;   
@@ -83,14 +83,14 @@ namespace HelpRegistration
 
       }
 
-      String h2 = Path.Combine(m_InstallDir, H2REG_EXE);
-      if (!File.Exists(h2))
+      String h2RegPath = Path.Combine(m_InstallDir, H2REG_EXE);
+      if (!File.Exists(h2RegPath))
       {
-        throw new InstallException (h2 + " doesn't exist");
+        throw new InstallException (h2RegPath + " doesn't exist");
       }
 
       Process h2reg = new Process();
-      h2reg.StartInfo.FileName = h2;
+      h2reg.StartInfo.FileName = h2RegPath;
       h2reg.StartInfo.Arguments = arguments;
       h2reg.StartInfo.CreateNoWindow = true;
       h2reg.StartInfo.WorkingDirectory = m_InstallDir;
@@ -102,7 +102,7 @@ namespace HelpRegistration
       h2reg.Close();
       if (exitCode != 0)
       {
-        throw new InstallException(h2 + " exited with code " + exitCode);
+        throw new InstallException(h2RegPath + " exited with code " + exitCode);
       }
     }
 
