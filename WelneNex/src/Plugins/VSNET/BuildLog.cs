@@ -295,7 +295,7 @@ public class BuildLog : System.Windows.Forms.UserControl
                 BuildStepResult buildStepResult = (BuildStepResult)node.Tag;
                 buildStepResult.Sync();
 
-                // This status check must be kept in sync with the status check in MakeNode()
+                // This status check must be kept in sync with the status check in LoadBuildData()
                 int iconIndex = (Int32)buildStepResult.Result;
                 // Running steps are reset even when their icon is unchanged, so their newer log
                 // messages are read again on the next expand.

@@ -277,7 +277,7 @@ namespace WelneNex.Plugins.VSNET
 			this.menuItemNewConsole.ShowShortcut = ((bool)(resources.GetObject("menuItemNewConsole.ShowShortcut")));
 			this.menuItemNewConsole.Text = resources.GetString("menuItemNewConsole.Text");
 			this.menuItemNewConsole.Visible = ((bool)(resources.GetObject("menuItemNewConsole.Visible")));
-			this.menuItemNewConsole.Click += new System.EventHandler(this.menuItemAddConsole_Click);
+			this.menuItemNewConsole.Click += new System.EventHandler(this.menuItemNewConsole_Click);
 			// 
 			// contextMenuProjectSelected
 			// 
@@ -358,7 +358,7 @@ namespace WelneNex.Plugins.VSNET
 			this.treeViewProjects.Text = resources.GetString("treeViewProjects.Text");
 			this.m_ToolTip.SetToolTip(this.treeViewProjects, resources.GetString("treeViewProjects.ToolTip"));
 			this.treeViewProjects.Visible = ((bool)(resources.GetObject("treeViewProjects.Visible")));
-			this.treeViewProjects.MouseUp += new System.Windows.Forms.MouseEventHandler(this.treeView_MouseUp);
+			this.treeViewProjects.MouseUp += new System.Windows.Forms.MouseEventHandler(this.treeViewProjects_MouseUp);
 			this.treeViewProjects.KeyUp += new System.Windows.Forms.KeyEventHandler(this.treeViewProjects_KeyUp);
 			this.treeViewProjects.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeViewProjects_AfterSelect);
 			this.treeViewProjects.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.treeViewProjects_HelpRequested);
@@ -389,7 +389,7 @@ namespace WelneNex.Plugins.VSNET
 
 		#region Context Menu Code
 
-		private void treeView_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+		private void treeViewProjects_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			if(e.Button != System.Windows.Forms.MouseButtons.Right)
 			{
@@ -426,7 +426,7 @@ namespace WelneNex.Plugins.VSNET
 		// Add New Console Code
 		////////////////////////////////////////////////////////////////////////////////
 
-		private void menuItemAddConsole_Click(object sender, System.EventArgs e)
+		private void menuItemNewConsole_Click(object sender, System.EventArgs e)
 		{
 			try
 			{

@@ -65,8 +65,8 @@ namespace WelneNex.Plugins.VSNET
     private System.Windows.Forms.Button buttonRemoveEnvironment;
     private System.Windows.Forms.TextBox textBoxEnvironmentName;
     private System.Windows.Forms.TextBox textBoxEnvironmentValue;
-    private System.Windows.Forms.Label label1;
-    private System.Windows.Forms.Label label2;
+    private System.Windows.Forms.Label labelEnvironmentName;
+    private System.Windows.Forms.Label labelEnvironmentValue;
     private System.ComponentModel.IContainer components;
 
     /// <summary>
@@ -618,8 +618,8 @@ namespace WelneNex.Plugins.VSNET
       this.buttonRemoveEnvironment = new System.Windows.Forms.Button();
       this.textBoxEnvironmentName = new System.Windows.Forms.TextBox();
       this.textBoxEnvironmentValue = new System.Windows.Forms.TextBox();
-      this.label1 = new System.Windows.Forms.Label();
-      this.label2 = new System.Windows.Forms.Label();
+      this.labelEnvironmentName = new System.Windows.Forms.Label();
+      this.labelEnvironmentValue = new System.Windows.Forms.Label();
       this.tabControlReflectorSettings.SuspendLayout();
       this.tabPageConsoleSettings.SuspendLayout();
       this.tabPageWorkspaceSettings.SuspendLayout();
@@ -970,8 +970,8 @@ namespace WelneNex.Plugins.VSNET
       this.tabPageEnvironment.AutoScrollMargin = ((System.Drawing.Size)(resources.GetObject("tabPageEnvironment.AutoScrollMargin")));
       this.tabPageEnvironment.AutoScrollMinSize = ((System.Drawing.Size)(resources.GetObject("tabPageEnvironment.AutoScrollMinSize")));
       this.tabPageEnvironment.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("tabPageEnvironment.BackgroundImage")));
-      this.tabPageEnvironment.Controls.Add(this.label2);
-      this.tabPageEnvironment.Controls.Add(this.label1);
+      this.tabPageEnvironment.Controls.Add(this.labelEnvironmentValue);
+      this.tabPageEnvironment.Controls.Add(this.labelEnvironmentName);
       this.tabPageEnvironment.Controls.Add(this.textBoxEnvironmentValue);
       this.tabPageEnvironment.Controls.Add(this.textBoxEnvironmentName);
       this.tabPageEnvironment.Controls.Add(this.buttonRemoveEnvironment);
@@ -1195,51 +1195,51 @@ namespace WelneNex.Plugins.VSNET
       this.textBoxEnvironmentValue.Visible = ((bool)(resources.GetObject("textBoxEnvironmentValue.Visible")));
       this.textBoxEnvironmentValue.WordWrap = ((bool)(resources.GetObject("textBoxEnvironmentValue.WordWrap")));
       // 
-      // label1
+      // labelEnvironmentName
       // 
-      this.label1.AccessibleDescription = resources.GetString("label1.AccessibleDescription");
-      this.label1.AccessibleName = resources.GetString("label1.AccessibleName");
-      this.label1.Anchor = ((System.Windows.Forms.AnchorStyles)(resources.GetObject("label1.Anchor")));
-      this.label1.AutoSize = ((bool)(resources.GetObject("label1.AutoSize")));
-      this.label1.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("label1.Dock")));
-      this.label1.Enabled = ((bool)(resources.GetObject("label1.Enabled")));
-      this.label1.Font = ((System.Drawing.Font)(resources.GetObject("label1.Font")));
-      this.label1.Image = ((System.Drawing.Image)(resources.GetObject("label1.Image")));
-      this.label1.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("label1.ImageAlign")));
-      this.label1.ImageIndex = ((int)(resources.GetObject("label1.ImageIndex")));
-      this.label1.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("label1.ImeMode")));
-      this.label1.Location = ((System.Drawing.Point)(resources.GetObject("label1.Location")));
-      this.label1.Name = "label1";
-      this.label1.RightToLeft = ((System.Windows.Forms.RightToLeft)(resources.GetObject("label1.RightToLeft")));
-      this.label1.Size = ((System.Drawing.Size)(resources.GetObject("label1.Size")));
-      this.label1.TabIndex = ((int)(resources.GetObject("label1.TabIndex")));
-      this.label1.Text = resources.GetString("label1.Text");
-      this.label1.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("label1.TextAlign")));
-      this.m_toolTip.SetToolTip(this.label1, resources.GetString("label1.ToolTip"));
-      this.label1.Visible = ((bool)(resources.GetObject("label1.Visible")));
+      this.labelEnvironmentName.AccessibleDescription = resources.GetString("labelEnvironmentName.AccessibleDescription");
+      this.labelEnvironmentName.AccessibleName = resources.GetString("labelEnvironmentName.AccessibleName");
+      this.labelEnvironmentName.Anchor = ((System.Windows.Forms.AnchorStyles)(resources.GetObject("labelEnvironmentName.Anchor")));
+      this.labelEnvironmentName.AutoSize = ((bool)(resources.GetObject("labelEnvironmentName.AutoSize")));
+      this.labelEnvironmentName.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("labelEnvironmentName.Dock")));
+      this.labelEnvironmentName.Enabled = ((bool)(resources.GetObject("labelEnvironmentName.Enabled")));
+      this.labelEnvironmentName.Font = ((System.Drawing.Font)(resources.GetObject("labelEnvironmentName.Font")));
+      this.labelEnvironmentName.Image = ((System.Drawing.Image)(resources.GetObject("labelEnvironmentName.Image")));
+      this.labelEnvironmentName.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("labelEnvironmentName.ImageAlign")));
+      this.labelEnvironmentName.ImageIndex = ((int)(resources.GetObject("labelEnvironmentName.ImageIndex")));
+      this.labelEnvironmentName.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("labelEnvironmentName.ImeMode")));
+      this.labelEnvironmentName.Location = ((System.Drawing.Point)(resources.GetObject("labelEnvironmentName.Location")));
+      this.labelEnvironmentName.Name = "labelEnvironmentName";
+      this.labelEnvironmentName.RightToLeft = ((System.Windows.Forms.RightToLeft)(resources.GetObject("labelEnvironmentName.RightToLeft")));
+      this.labelEnvironmentName.Size = ((System.Drawing.Size)(resources.GetObject("labelEnvironmentName.Size")));
+      this.labelEnvironmentName.TabIndex = ((int)(resources.GetObject("labelEnvironmentName.TabIndex")));
+      this.labelEnvironmentName.Text = resources.GetString("labelEnvironmentName.Text");
+      this.labelEnvironmentName.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("labelEnvironmentName.TextAlign")));
+      this.m_toolTip.SetToolTip(this.labelEnvironmentName, resources.GetString("labelEnvironmentName.ToolTip"));
+      this.labelEnvironmentName.Visible = ((bool)(resources.GetObject("labelEnvironmentName.Visible")));
       // 
-      // label2
+      // labelEnvironmentValue
       // 
-      this.label2.AccessibleDescription = resources.GetString("label2.AccessibleDescription");
-      this.label2.AccessibleName = resources.GetString("label2.AccessibleName");
-      this.label2.Anchor = ((System.Windows.Forms.AnchorStyles)(resources.GetObject("label2.Anchor")));
-      this.label2.AutoSize = ((bool)(resources.GetObject("label2.AutoSize")));
-      this.label2.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("label2.Dock")));
-      this.label2.Enabled = ((bool)(resources.GetObject("label2.Enabled")));
-      this.label2.Font = ((System.Drawing.Font)(resources.GetObject("label2.Font")));
-      this.label2.Image = ((System.Drawing.Image)(resources.GetObject("label2.Image")));
-      this.label2.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("label2.ImageAlign")));
-      this.label2.ImageIndex = ((int)(resources.GetObject("label2.ImageIndex")));
-      this.label2.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("label2.ImeMode")));
-      this.label2.Location = ((System.Drawing.Point)(resources.GetObject("label2.Location")));
-      this.label2.Name = "label2";
-      this.label2.RightToLeft = ((System.Windows.Forms.RightToLeft)(resources.GetObject("label2.RightToLeft")));
-      this.label2.Size = ((System.Drawing.Size)(resources.GetObject("label2.Size")));
-      this.label2.TabIndex = ((int)(resources.GetObject("label2.TabIndex")));
-      this.label2.Text = resources.GetString("label2.Text");
-      this.label2.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("label2.TextAlign")));
-      this.m_toolTip.SetToolTip(this.label2, resources.GetString("label2.ToolTip"));
-      this.label2.Visible = ((bool)(resources.GetObject("label2.Visible")));
+      this.labelEnvironmentValue.AccessibleDescription = resources.GetString("labelEnvironmentValue.AccessibleDescription");
+      this.labelEnvironmentValue.AccessibleName = resources.GetString("labelEnvironmentValue.AccessibleName");
+      this.labelEnvironmentValue.Anchor = ((System.Windows.Forms.AnchorStyles)(resources.GetObject("labelEnvironmentValue.Anchor")));
+      this.labelEnvironmentValue.AutoSize = ((bool)(resources.GetObject("labelEnvironmentValue.AutoSize")));
+      this.labelEnvironmentValue.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("labelEnvironmentValue.Dock")));
+      this.labelEnvironmentValue.Enabled = ((bool)(resources.GetObject("labelEnvironmentValue.Enabled")));
+      this.labelEnvironmentValue.Font = ((System.Drawing.Font)(resources.GetObject("labelEnvironmentValue.Font")));
+      this.labelEnvironmentValue.Image = ((System.Drawing.Image)(resources.GetObject("labelEnvironmentValue.Image")));
+      this.labelEnvironmentValue.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("labelEnvironmentValue.ImageAlign")));
+      this.labelEnvironmentValue.ImageIndex = ((int)(resources.GetObject("labelEnvironmentValue.ImageIndex")));
+      this.labelEnvironmentValue.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("labelEnvironmentValue.ImeMode")));
+      this.labelEnvironmentValue.Location = ((System.Drawing.Point)(resources.GetObject("labelEnvironmentValue.Location")));
+      this.labelEnvironmentValue.Name = "labelEnvironmentValue";
+      this.labelEnvironmentValue.RightToLeft = ((System.Windows.Forms.RightToLeft)(resources.GetObject("labelEnvironmentValue.RightToLeft")));
+      this.labelEnvironmentValue.Size = ((System.Drawing.Size)(resources.GetObject("labelEnvironmentValue.Size")));
+      this.labelEnvironmentValue.TabIndex = ((int)(resources.GetObject("labelEnvironmentValue.TabIndex")));
+      this.labelEnvironmentValue.Text = resources.GetString("labelEnvironmentValue.Text");
+      this.labelEnvironmentValue.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("labelEnvironmentValue.TextAlign")));
+      this.m_toolTip.SetToolTip(this.labelEnvironmentValue, resources.GetString("labelEnvironmentValue.ToolTip"));
+      this.labelEnvironmentValue.Visible = ((bool)(resources.GetObject("labelEnvironmentValue.Visible")));
       // 
       // EditProjectReflectorSettingsForm
       // 
@@ -1324,13 +1324,13 @@ namespace WelneNex.Plugins.VSNET
           }
         }
 
-        WelneNex.API.Project[] saProjects = new WelneNex.API.Project[nonLibraryProjects.Count];
+        WelneNex.API.Project[] nonLibraryProjectArray = new WelneNex.API.Project[nonLibraryProjects.Count];
         for ( int i = 0; i < nonLibraryProjects.Count; i++ )
         {
-          saProjects[i] = (WelneNex.API.Project) nonLibraryProjects[i];
+          nonLibraryProjectArray[i] = (WelneNex.API.Project) nonLibraryProjects[i];
         }
 
-        comboBoxProjects.DataSource = saProjects;
+        comboBoxProjects.DataSource = nonLibraryProjectArray;
         buttonOK.Enabled = true;
       }
       catch ( Exception )
@@ -1560,11 +1560,11 @@ namespace WelneNex.Plugins.VSNET
           
           // dependency leaf has been checked
           // need to also check its main dependency node
-          TreeNode project = (TreeNode) e.Node.Tag;
-          if ( project.Checked != e.Node.Checked )
+          TreeNode originalProjectNode = (TreeNode) e.Node.Tag;
+          if ( originalProjectNode.Checked != e.Node.Checked )
           {
             m_bLeafNodeUpdating = true;
-            project.Checked = e.Node.Checked;
+            originalProjectNode.Checked = e.Node.Checked;
             m_bLeafNodeUpdating = false;
           }
 
